@@ -1,0 +1,46 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Averages the frame rate over each half-second window into theFrameRate and sFPS.
+/// </summary>
+public class FpsLabel : MonoBehaviour
+{
+    public tk2dTextMesh TextFps;
+    public float theFrameRate = 0.0f;
+
+    private float accum = 0f;
+    private int frames = 0;
+    private float frequency = 0.5f;
+    private int nbDecimal = 1;
+    public string sFPS = string.Empty;
+
+    void Start()
+    {
+        StartCoroutine(FPS());
+    }
+
+    void Update()
+    {
+        // timeScale over deltaTime is this frame's rate, scaled so a paused or slowed game reads
+        // lower.
+        accum += Time.timeScale / Time.deltaTime;
+        ++frames;
+    }
+
+    IEnumerator FPS()
+    {
+        while (true)
+        {
+            // If no frame ran in the window, frames is zero and this float division gives NaN.
+            float fps = accum / frames;
+            theFrameRate = fps;
+            sFPS = fps.ToString("f" + Mathf.Clamp(nbDecimal, 0, 10));
+         
+            accum = 0.0f;
+            frames = 0;
+
+            yield return new WaitForSeconds(frequency);
+        }
+    }
+}

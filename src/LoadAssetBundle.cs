@@ -1,0 +1,29 @@
+using System.Collections;
+using MiniJSON;
+using P31RestKit;
+using UnityEngine;
+
+public class LoadAssetBundle : MonoBehaviour
+{
+	/// <summary>
+	/// StartCoroutine runs WwwLoad synchronously up to its first yield, so download is already
+	/// assigned when it is returned here.
+	/// </summary>
+	public WWW GetWww(string path)
+	{
+		this.thePath = path;
+		base.StartCoroutine(this.WwwLoad());
+		return this.download;
+	}
+
+	private IEnumerator WwwLoad()
+	{
+		// Version 1 is fixed, so a changed bundle at the same path is served from the cache.
+		this.download = WWW.LoadFromCacheOrDownload(thePath, 1);
+		yield return download;
+	}
+
+	public WWW download;
+
+	public string thePath = string.Empty;
+}
