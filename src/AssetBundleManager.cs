@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MiniJSON;
-using P31RestKit;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using System.Collections;
-using MiniJSON;
-using P31RestKit;
 using UnityEngine;
 
 public class LoadAssetBundle : MonoBehaviour

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GoKitExtension;
-using Holoville.HOTween;
 using UnityEngine;
 
 /// <summary>
