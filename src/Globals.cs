@@ -415,7 +415,7 @@ public static class Globals
         return strings[strings.GetUpperBound(0)];
     }
 
-    public static Vector3 GetMousePosition(float customZ)
+    public static Vector3 GetMousePosition(float customZ = 0)
     {
         return SceneMain.Instance.CameraGame.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, customZ));
     }

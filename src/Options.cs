@@ -83,8 +83,8 @@ public class Options
 	}
 	
 	public bool DidRate = false;
-	public bool BraveVo = false;
-	public bool BraveVo2 = false;
+	public bool KulKar = false;
+	public bool KulKar2 = false;
 	public int CurrentPlayerDID = -1;
 	public int CurrentPlayerDID2 = -1;
 	public bool HasChangedBackgroundTileset = false;
@@ -148,8 +148,8 @@ public class Options
 		Globals.TheSavegame.save.SetInt("s.o.AndroidWeeklyNotificationId14", AndroidWeeklyNotificationId14, true);
 		Globals.TheSavegame.save.SetString("s.o.Language", Language, true);
 		Globals.TheSavegame.save.SetBool("s.o.DidRate", DidRate, true);
-		Globals.TheSavegame.save.SetBool("s.o.BraveVo", BraveVo, true);
-		Globals.TheSavegame.save.SetBool("s.o.BraveVo2", BraveVo2, true);
+		Globals.TheSavegame.save.SetBool("s.o.BraveVo", KulKar, true);
+		Globals.TheSavegame.save.SetBool("s.o.BraveVo2", KulKar2, true);
 		Globals.TheSavegame.save.SetInt("s.o.CurrentPlayerDID", CurrentPlayerDID, true);
 		Globals.TheSavegame.save.SetInt("s.o.CurrentPlayerDID2", CurrentPlayerDID2, true);
 		Globals.TheSavegame.save.SetBool("s.o.HasChangedBackgroundTileset", HasChangedBackgroundTileset, true);
@@ -235,8 +235,8 @@ public class Options
 		EnabledFacebook = Globals.TheSavegame.save.GetBool("s.o.EnabledFacebook", !Globals.IsNotFriendsBuild() && OnlineOptions.allowfb == 1 && FacebookBehaviour.Instance != null && FacebookBehaviour.Instance.IsFacebookEnabledOnDevice(), false, false);
 		// The default depends on the registration type, so full registrations start with both
 		// flags set when no value is stored.
-		BraveVo = Globals.TheSavegame.save.GetBool("s.o.BraveVo", NorvitiaPlatform.registrationType == NorvitiaPlatform.RegistrationType.Full ? true : false, checkIcloud, true);
-		BraveVo2 = Globals.TheSavegame.save.GetBool("s.o.BraveVo2", NorvitiaPlatform.registrationType == NorvitiaPlatform.RegistrationType.Full ? true : false, checkIcloud, true);
+		KulKar = Globals.TheSavegame.save.GetBool("s.o.BraveVo", NorvitiaPlatform.registrationType == NorvitiaPlatform.RegistrationType.Full ? true : false, checkIcloud, true);
+		KulKar2 = Globals.TheSavegame.save.GetBool("s.o.BraveVo2", NorvitiaPlatform.registrationType == NorvitiaPlatform.RegistrationType.Full ? true : false, checkIcloud, true);
 
 		// A stored value below 1 clears the asset cache once and resets tileset and background to
 		// the defaults; setting it to 1 keeps this from repeating after the next Save.

@@ -315,7 +315,7 @@ public class Savegame
 		{
 			return System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 		}
-		return string.Empty;
+		return Application.persistentDataPath;
 	}
 	
 	public void CreateFolder()

@@ -21,7 +21,7 @@ public class TweenItem
 	public float duration;
 	public GoTweenConfig tweenConfig;
 
-	public TweenItem(float theDuration, GoTweenConfig theTweenConfig)
+	public TweenItem(float theDuration, GoTweenConfig theTweenConfig = null)
 	{
 		duration = theDuration;
 		tweenConfig = theTweenConfig;

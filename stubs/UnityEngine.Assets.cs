@@ -1,0 +1,264 @@
+// Stand-in for UnityEngine's assets, rendering, sound, GUI and networking (WWW, AssetBundle, Caching, Resources):
+// rendering, sound and GUI drawing record names and values only; WWW does real HTTP and file reads.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
+
+	public class Texture : Object
+	{
+		public int width, height;
+	}
+
+	public class Texture2D : Texture
+	{
+		public byte[] data;
+		Texture2D() { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+		public bool LoadImage(byte[] bytes) { data = bytes; return bytes != null; }
+		public void Apply() { }
+	}
+
+	public class Material : Object
+	{
+		public Texture mainTexture;
+		public Color color = Color.white;
+		Material() { }
+		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
+	}
+
+	public class Sprite : Object { }
+	public class AudioClip : Object { }
+	public class TextAsset : Object
+	{
+		public string text;
+		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+	}
+
+	public class Mesh : Object
+	{
+		public Bounds bounds;
+	}
+
+	public class MeshFilter : Component
+	{
+		public Mesh sharedMesh, mesh;
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public Material material, sharedMaterial;
+		public Bounds bounds;
+	}
+	public class MeshRenderer : Renderer { }
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public Bounds bounds;
+	}
+	public class BoxCollider : Collider
+	{
+		public Vector3 size = Vector3.one, center;
+	}
+	public class SphereCollider : Collider
+	{
+		public float radius = 0.5f;
+		public Vector3 center;
+	}
+
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
+		public bool orthographic;
+		public Color backgroundColor;
+		public Rect rect = new Rect(0, 0, 1, 1);
+		public static Camera main { get { return Array.Find(FindObjectsOfType<Camera>(), c => c.tag == "MainCamera"); } }
+		public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
+		public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
+		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
+		// orthographic mapping: screen centre is the camera position, pixelHeight spans 2 * orthographicSize
+		public Vector3 ScreenToWorldPoint(Vector3 p)
+		{
+			float u = 2 * orthographicSize / pixelHeight;
+			return transform.position + new Vector3((p.x - pixelWidth / 2f) * u, (p.y - pixelHeight / 2f) * u, p.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 p)
+		{
+			float u = 2 * orthographicSize / pixelHeight;
+			Vector3 d = p - transform.position;
+			return new Vector3(d.x / u + pixelWidth / 2f, d.y / u + pixelHeight / 2f, d.z);
+		}
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1, pitch = 1;
+		public bool loop, mute, playOnAwake = true;
+		bool playing;
+		public bool isPlaying { get { return playing; } }
+		public void Play() { playing = clip != null; }
+		public void Stop() { playing = false; }
+		public void Pause() { playing = false; }
+		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+		/// <summary>Not Unity API: the clip last played with PlayOneShot (sound is recorded, not heard).</summary>
+		public AudioClip lastOneShot;
+	}
+
+	public static class GUI
+	{
+		public static Color color = Color.white;
+		public static void DrawTexture(Rect position, Texture image) { }
+	}
+
+	public class GUIUtility
+	{
+		public static string systemCopyBuffer = "";
+	}
+
+	public class GUIContent
+	{
+		public string text = "";
+	}
+
+	public class TextEditor
+	{
+		public GUIContent content = new GUIContent();
+		public void Copy() { GUIUtility.systemCopyBuffer = content.text; }
+		public void Paste() { content.text += GUIUtility.systemCopyBuffer; }
+		public void SelectAll() { }
+	}
+
+	public static class Resources
+	{
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type type)
+		{
+			string f = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+			if (type.IsAssignableFrom(typeof(TextAsset)) && File.Exists(f))
+				return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(f) };
+			if (type == typeof(Object) || type == typeof(TextAsset) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) return null;
+			Object o = (Object)Activator.CreateInstance(type, true);
+			o.name = Path.GetFileName(path);
+			return o;
+		}
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static void UnloadUnusedAssets() { }
+	}
+
+	public class AssetBundleRequest : AsyncOperation
+	{
+		public Object asset;
+	}
+
+	public class AssetBundle : Object
+	{
+		public byte[] bytes;
+		public Object mainAsset { get { return new TextAsset { name = name, text = System.Text.Encoding.UTF8.GetString(bytes ?? new byte[0]) }; } }
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+		public Object Load(string name, Type type)
+		{
+			Object o = type == typeof(Object) || type == typeof(TextAsset) ? new TextAsset { text = "" } : (Object)Activator.CreateInstance(type, true);
+			o.name = name;
+			return o;
+		}
+		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type), done = true }; }
+		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
+	}
+
+	public static class Caching
+	{
+		internal static string Folder { get { return Path.Combine(Application.persistentDataPath, "Caching"); } }
+		internal static string FileOf(string url, int version) { return Path.Combine(Folder, Uri.EscapeDataString(url) + "." + version); }
+		public static bool IsVersionCached(string url, int version) { return File.Exists(FileOf(url, version)); }
+		public static bool CleanCache()
+		{
+			if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+			return true;
+		}
+	}
+
+	public sealed class WWWForm
+	{
+		internal List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+		public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value)); }
+		public void AddField(string name, int value) { AddField(name, value.ToString()); }
+	}
+
+	public class WWW : IDisposable
+	{
+		static HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		Task task;
+		byte[] data;
+		string err;
+		AssetBundle bundle;
+		public string url;
+
+		public WWW(string url) : this(url, (WWWForm)null) { }
+		public WWW(string url, WWWForm form) : this(url, form, null) { }
+		WWW(string url, WWWForm form, string cache)
+		{
+			this.url = url;
+			task = Task.Run(async () =>
+			{
+				try
+				{
+					if (cache != null && File.Exists(cache)) data = File.ReadAllBytes(cache);
+					else if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) data = File.ReadAllBytes(new Uri(url).LocalPath);
+					else
+					{
+						HttpResponseMessage r = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+						data = await r.Content.ReadAsByteArrayAsync();
+						if (!r.IsSuccessStatusCode) err = (int)r.StatusCode + " " + r.ReasonPhrase;
+						else if (cache != null)
+						{
+							Directory.CreateDirectory(Path.GetDirectoryName(cache));
+							File.WriteAllBytes(cache, data);
+						}
+					}
+				}
+				catch (Exception e)
+				{
+					err = e.InnerException != null ? e.InnerException.Message : e.Message;
+				}
+			});
+		}
+		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, null, Caching.FileOf(url, version)); }
+
+		byte[] Data { get { task.Wait(); return data; } }
+		public bool isDone { get { return task.IsCompleted; } }
+		public float progress { get { return isDone ? 1 : 0; } }
+		public string error { get { task.Wait(); return err; } }
+		public byte[] bytes { get { return Data ?? new byte[0]; } }
+		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
+		public Texture2D texture
+		{
+			get
+			{
+				Texture2D t = new Texture2D(1, 1) { name = url };
+				t.LoadImage(Data);
+				return t;
+			}
+		}
+		public Texture2D textureNonReadable { get { return texture; } }
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (bundle == null && error == null) bundle = new AssetBundle { name = url, bytes = Data };
+				return bundle;
+			}
+		}
+		public void Dispose() { }
+	}
+}
