@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class MessageBoxBehaviour : MonoBehaviour
 {
-	public void Show(MessageBoxBehaviour.MSGBOX_TYPE theType, string message, string buttonOKConfirm, string buttonCancel, string textInput, Action<MessageBoxBehaviour.MSGBOX_RESULT> doOnComplete)
+	public void Show(MessageBoxBehaviour.MSGBOX_TYPE theType, string message, string buttonOKConfirm, string buttonCancel, string textInput, Action<MessageBoxBehaviour.MSGBOX_RESULT> doOnComplete = null)
 	{
 		this.IsActive = true;
 		MessageBoxItem messageBoxItem = new MessageBoxItem();

@@ -33,7 +33,7 @@ public class PopupMessageBehaviour : NorvitiaMonoBehaviour
 	/// <summary>
 	/// Only enqueues the message; Update starts it once no sequence is running.
 	/// </summary>
-	public void Show(string message, string spriteIcon, bool rotateIcon, bool waitUntilNextMessage, Goal goal)
+	public void Show(string message, string spriteIcon, bool rotateIcon, bool waitUntilNextMessage, Goal goal = null)
 	{
 		SceneMain.Instance.TransformPanelPopupMessage.gameObject.SetActive(true);
 

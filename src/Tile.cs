@@ -28,7 +28,7 @@ public class Tile : MonoBehaviour
 		IsOnBoard = true;
 		IsSelected = false;
 		IsHint = false;
-		name = "Tile-" + slot.ToString().PadLeft(3, '0');
+		gameObject.name = "Tile-" + slot.ToString().PadLeft(3, '0');
 		// Higher layers sit up and to the left, nearer the camera
 		transform.localPosition = new Vector3(x * 20 - z * 4, -y * 26 + z * 4, -z - y * 0.01f);
 		sprite = GetComponent<tk2dBaseSprite>();
