@@ -35,8 +35,8 @@ public class GuiAnchor : MonoBehaviour
 		int row = (int)anchor / 3;
 		Vector3 position = theCamera.transform.position;
 
-		position.x += extents.xMin + extents.width * column * 0.5f + anchorOffset.x;
-		position.y += extents.yMax - extents.height * row * 0.5f + anchorOffset.y;
+		position.x += extents.x + extents.width * column * 0.5f + anchorOffset.x;
+		position.y += extents.y + extents.height * (2 - row) * 0.5f + anchorOffset.y;
 		position.z = transform.position.z;
 		transform.position = position;
 

@@ -23,7 +23,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public bool LoadImage(byte[] bytes) { data = bytes; return bytes != null; }
-		public void Apply() { }
 	}
 
 	public class Material : Object
@@ -54,8 +53,8 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
+		public Material material;
 		public bool enabled = true;
-		public Material material, sharedMaterial;
 		public Bounds bounds;
 	}
 	public class MeshRenderer : Renderer { }
@@ -77,13 +76,10 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-		public bool orthographic;
-		public Color backgroundColor;
-		public Rect rect = new Rect(0, 0, 1, 1);
+		public float orthographicSize = 5;
 		public static Camera main { get { return Array.Find(FindObjectsOfType<Camera>(), c => c.tag == "MainCamera"); } }
-		public int pixelWidth { get { return (int)(Screen.width * rect.width); } }
-		public int pixelHeight { get { return (int)(Screen.height * rect.height); } }
+		public int pixelWidth { get { return Screen.width; } }
+		public int pixelHeight { get { return Screen.height; } }
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 		// orthographic mapping: screen centre is the camera position, pixelHeight spans 2 * orthographicSize
 		public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -91,19 +87,13 @@ namespace UnityEngine
 			float u = 2 * orthographicSize / pixelHeight;
 			return transform.position + new Vector3((p.x - pixelWidth / 2f) * u, (p.y - pixelHeight / 2f) * u, p.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			float u = 2 * orthographicSize / pixelHeight;
-			Vector3 d = p - transform.position;
-			return new Vector3(d.x / u + pixelWidth / 2f, d.y / u + pixelHeight / 2f, d.z);
-		}
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1;
-		public bool loop, mute, playOnAwake = true;
+		public float volume = 1;
+		public bool loop, mute;
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = clip != null; }
@@ -136,7 +126,6 @@ namespace UnityEngine
 		public GUIContent content = new GUIContent();
 		public void Copy() { GUIUtility.systemCopyBuffer = content.text; }
 		public void Paste() { content.text += GUIUtility.systemCopyBuffer; }
-		public void SelectAll() { }
 	}
 
 	public static class Resources
@@ -153,26 +142,11 @@ namespace UnityEngine
 			return o;
 		}
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static void UnloadUnusedAssets() { }
-	}
-
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object asset;
 	}
 
 	public class AssetBundle : Object
 	{
 		public byte[] bytes;
-		public Object mainAsset { get { return new TextAsset { name = name, text = System.Text.Encoding.UTF8.GetString(bytes ?? new byte[0]) }; } }
-		public Object Load(string name) { return Load(name, typeof(Object)); }
-		public Object Load(string name, Type type)
-		{
-			Object o = type == typeof(Object) || type == typeof(TextAsset) ? new TextAsset { text = "" } : (Object)Activator.CreateInstance(type, true);
-			o.name = name;
-			return o;
-		}
-		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type), done = true }; }
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 	}
 

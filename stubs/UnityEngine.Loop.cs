@@ -24,7 +24,6 @@ namespace UnityEngine
 		internal bool done;
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1 : 0; } }
-		public bool allowSceneActivation = true;
 	}
 
 	/// <summary>Not Unity API: the host's handle on the player loop.</summary>
@@ -358,7 +357,6 @@ namespace UnityEngine
 		public static float time, deltaTime, unscaledDeltaTime, timeScale = 1;
 		public static int frameCount;
 		public static float realtimeSinceStartup { get { return (float)watch.Elapsed.TotalSeconds; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 	}
 
 	public static class Input
@@ -392,10 +390,8 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButton(int button) { return mouseDown.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
-		public static bool anyKeyDown { get { return down.Count > 0 || mouseDown.Count > 0; } }
 		public static void ResetInputAxes() { down.Clear(); mouseDown.Clear(); }
 	}
 
@@ -408,7 +404,6 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(message + "", Environment.StackTrace, LogType.Error); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Engine.LogException(e); }
-		public static void Break() { }
 		internal static void Write(string condition, string stackTrace, LogType type)
 		{
 			Console.Error.WriteLine(type == LogType.Log ? condition : type + ": " + condition);
@@ -436,7 +431,6 @@ namespace UnityEngine
 		public static bool runInBackground;
 		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
-		public static int targetFrameRate = -1;
 		/// <summary>Settable by the host and tests; PlayerPrefs live in a file under it.</summary>
 		public static string persistentDataPath
 		{
@@ -473,7 +467,6 @@ namespace UnityEngine
 	{
 		public static int width = 1024, height = 768;
 		public static bool fullScreen;
-		public static float dpi = 96;
 		public static void SetResolution(int w, int h, bool full)
 		{
 			width = w;
@@ -486,7 +479,6 @@ namespace UnityEngine
 	{
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string deviceModel { get { return "PC"; } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
 		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 		public static int systemMemorySize { get { return 4096; } }
 		public static int maxTextureSize { get { return 4096; } }

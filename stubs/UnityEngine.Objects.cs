@@ -23,7 +23,6 @@ namespace UnityEngine
 		static int lastId;
 		int id = ++lastId;
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return id; }
 		internal Object Copy() { return (Object)MemberwiseClone(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public static implicit operator bool(Object o) { return (object)o != null && !o.destroyed; }
@@ -99,7 +98,6 @@ namespace UnityEngine
 			self = value;
 			Engine.ActiveChanged(this, was);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type t)
@@ -147,13 +145,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
-		public Component GetComponentInParent(Type t)
-		{
-			for (Transform p = transform; p != null; p = p.parent)
-				if (p.gameObject.activeInHierarchy && p.GetComponent(t) != null) return p.GetComponent(t);
-			return null;
-		}
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
 		public static GameObject Find(string path)
 		{
@@ -169,9 +160,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return Engine.all.Find(g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.all.FindAll(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 
 		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
@@ -202,7 +190,6 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
@@ -219,7 +206,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return go.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public void SendMessage(string method) { go.SendMessage(method); }
 		public void SendMessage(string method, object value) { go.SendMessage(method, value); }
 		public void SendMessage(string method, object value, SendMessageOptions options) { go.SendMessage(method, value, options); }
@@ -245,7 +231,6 @@ namespace UnityEngine
 				else Engine.Sleep(b);
 			}
 		}
-		public bool isActiveAndEnabled { get { return on && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -253,7 +238,6 @@ namespace UnityEngine
 		internal bool awoken, started, live;
 		public bool useGUILayout = true;
 
-		public static void print(object message) { Debug.Log(message); }
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!go.activeInHierarchy)
@@ -271,7 +255,6 @@ namespace UnityEngine
 			if (c != null) c.method = method;
 			return c;
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string method) { Engine.routines.ForEach(c => c.done |= c.owner == this && c.method == method); }
 		public void StopCoroutine(IEnumerator routine) { Engine.routines.ForEach(c => c.done |= c.owner == this && c.routine == routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
@@ -345,7 +328,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Quaternion localRotation { get { return lr; } set { lr = value; } }
-		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return par == null ? lp : par.localToWorldMatrix.MultiplyPoint3x4(lp); }
@@ -374,9 +356,6 @@ namespace UnityEngine
 				return par == null ? m : m * par.worldToLocalMatrix;
 			}
 		}
-		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-		public void Translate(Vector3 v) { position += rotation * v; }
 		public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
 
 		public Transform parent { get { return par; } set { SetParent(value, true); } }
@@ -402,8 +381,6 @@ namespace UnityEngine
 		public Transform root { get { return par == null ? this : par.root; } }
 		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int index) { return kids[index]; }
-		public int GetSiblingIndex() { return par == null ? 0 : par.kids.IndexOf(this); }
-		public bool IsChildOf(Transform p) { return this == p || par != null && par.IsChildOf(p); }
 		public Transform Find(string path)
 		{
 			Transform t = this;
@@ -411,7 +388,6 @@ namespace UnityEngine
 				if ((t = t.kids.Find(k => k.name == n)) == null) return null;
 			return t;
 		}
-		public Transform FindChild(string path) { return Find(path); }
 		public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 	}
 }
