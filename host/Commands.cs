@@ -140,8 +140,16 @@ public class Commands
 			All(k, list);
 	}
 
+	// the object named as the last part, under objects named as the others (in order, not necessarily next)
+	static bool Fits(Transform t, string[] path, int i)
+	{
+		if (t == null || i < 0)
+			return i < 0;
+		return t.name == path[i] ? Fits(t.parent, path, i - 1) : i < path.Length - 1 && Fits(t.parent, path, i);
+	}
+
 	/// <summary>
-	/// PATH: an object's name or the end of its slash path; active objects are preferred, and a PATH that still
+	/// PATH: an object's name or names along its slash path (e.g. PanelRightBoards/Item-000); active objects are preferred, and a PATH that still
 	/// fits several objects is refused.
 	/// </summary>
 	public static GameObject Find(string path, out string error)
@@ -149,7 +157,8 @@ public class Commands
 		List<GameObject> all = new List<GameObject>();
 		foreach (GameObject r in Engine.RootObjects)
 			All(r.transform, all);
-		List<GameObject> found = all.FindAll(g => ("/" + PathOf(g.transform)).EndsWith("/" + path));
+		string[] p = path.Split('/');
+		List<GameObject> found = all.FindAll(g => Fits(g.transform, p, p.Length - 1));
 		if (found.Exists(g => g.activeInHierarchy))
 			found = found.FindAll(g => g.activeInHierarchy);
 		error = found.Count == 1 ? null : found.Count == 0 ? "no object " + path : path + " fits several: " + string.Join(", ", found.ConvertAll(g => PathOf(g.transform)));

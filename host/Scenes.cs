@@ -15,7 +15,7 @@ public static class Scenes
 		"UpgradeBehaviour:PanelRightUpgrade StartupBehaviour:PanelRightStartup CreditsBehaviour:PanelRightCredits HelpBehaviour:PanelRightHelp " +
 		"ShareListBehaviour:PanelRightShareList MessageBoxBehaviour:PanelMessageBox ProfilesBehaviour:PanelProfiles " +
 		"PopupMessageBehaviour:PanelPopupMessage PopupProgressBehaviour:PanelPopupProgress NorvitiaAdInterstitial:PanelNorvitiaAdInterstitial " +
-		"StarsBehaviour:PanelLeftGameMenu/Stars Board:Board Tutorial:Tutorial FinishedBehaviour:Finished NorvitiaAdBanner:AdBanner " +
+		"StarsBehaviour:PanelLeftGameMenu/Stars Board:Board Tutorial:Tutorial FinishedBehaviour:Board/Finished NorvitiaAdBanner:AdBanner " +
 		"SoundCore:SoundCore MusicPlayer:MusicPlayer FacebookBehaviour:Facebook FpsLabel:FpsLabel";
 	// methods named Button* that code calls but no button sends; fields that start empty
 	const string SKIP = " SceneMain.ButtonHint SceneMain.ButtonRestartBoard GameMenuBehaviour.ButtonCheat Tile.ButtonTile LastActiveButton ";

@@ -187,18 +187,26 @@ namespace UnityEngine
 			{
 				try
 				{
-					if (cache != null && File.Exists(cache)) data = File.ReadAllBytes(cache);
-					else if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) data = File.ReadAllBytes(new Uri(url).LocalPath);
+					if (cache != null && File.Exists(cache))
+					{
+						data = File.ReadAllBytes(cache);
+						return;
+					}
+					if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) data = File.ReadAllBytes("/" + Uri.UnescapeDataString(url.Substring(5).TrimStart('/')));
 					else
 					{
 						HttpResponseMessage r = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
 						data = await r.Content.ReadAsByteArrayAsync();
-						if (!r.IsSuccessStatusCode) err = (int)r.StatusCode + " " + r.ReasonPhrase;
-						else if (cache != null)
+						if (!r.IsSuccessStatusCode)
 						{
-							Directory.CreateDirectory(Path.GetDirectoryName(cache));
-							File.WriteAllBytes(cache, data);
+							err = (int)r.StatusCode + " " + r.ReasonPhrase;
+							return;
 						}
+					}
+					if (cache != null)
+					{
+						Directory.CreateDirectory(Path.GetDirectoryName(cache));
+						File.WriteAllBytes(cache, data);
 					}
 				}
 				catch (Exception e)

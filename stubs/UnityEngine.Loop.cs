@@ -35,7 +35,7 @@ namespace UnityEngine
 		internal static List<Invocation> invokes = new List<Invocation>();
 		internal static List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 		static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		static Dictionary<string, MethodInfo[]> methods = new Dictionary<string, MethodInfo[]>();
+		static Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		internal static string pendingLevel;
 		internal static AsyncOperation pendingOp;
 
@@ -123,7 +123,7 @@ namespace UnityEngine
 		static MethodInfo[] Methods(Type t, string name)
 		{
 			MethodInfo[] r;
-			string k = t.FullName + ":" + name;
+			var k = (t, name);
 			if (!methods.TryGetValue(k, out r))
 			{
 				List<MethodInfo> l = new List<MethodInfo>();
