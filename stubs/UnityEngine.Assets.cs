@@ -38,7 +38,7 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text;
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
+//DROP		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public class Mesh : Object
@@ -48,21 +48,21 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		public Mesh sharedMesh, mesh;
+		public Mesh sharedMesh;
 	}
 
 	public class Renderer : Component
 	{
 		public Material material;
-		public bool enabled = true;
+//DROP		public bool enabled = true;
 		public Bounds bounds;
 	}
 	public class MeshRenderer : Renderer { }
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
-		public Bounds bounds;
+//DROP		public bool enabled = true;
+//DROP		public Bounds bounds;
 	}
 	public class BoxCollider : Collider
 	{
@@ -80,7 +80,7 @@ namespace UnityEngine
 		public static Camera main { get { return Array.Find(FindObjectsOfType<Camera>(), c => c.tag == "MainCamera"); } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
-		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
+//DROP		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 		// orthographic mapping: screen centre is the camera position, pixelHeight spans 2 * orthographicSize
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
@@ -93,12 +93,12 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop, mute;
+		public bool loop;
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = clip != null; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
+//DROP		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
 		/// <summary>Not Unity API: the clip last played with PlayOneShot (sound is recorded, not heard).</summary>
