@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7, DXT1 = 10, DXT5 = 12 }
+	public enum TextureFormat { ARGB32 = 5, DXT1 = 10 }
 
 	public class Texture : Object
 	{
@@ -28,9 +28,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = Color.white;
 		Material() { }
-		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
 	}
 
 	public class Sprite : Object { }
@@ -38,7 +36,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text;
-//DROP		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public class Mesh : Object
@@ -54,15 +51,12 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public Material material;
-//DROP		public bool enabled = true;
 		public Bounds bounds;
 	}
 	public class MeshRenderer : Renderer { }
 
 	public class Collider : Component
 	{
-//DROP		public bool enabled = true;
-//DROP		public Bounds bounds;
 	}
 	public class BoxCollider : Collider
 	{
@@ -77,10 +71,9 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
-		public static Camera main { get { return Array.Find(FindObjectsOfType<Camera>(), c => c.tag == "MainCamera"); } }
+		public static Camera main { get { return (Camera)Array.Find(FindObjectsOfType(typeof(Camera)), c => ((Camera)c).tag == "MainCamera"); } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
-//DROP		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 		// orthographic mapping: screen centre is the camera position, pixelHeight spans 2 * orthographicSize
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
@@ -98,7 +91,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = clip != null; }
 		public void Stop() { playing = false; }
-//DROP		public void Pause() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
 		/// <summary>Not Unity API: the clip last played with PlayOneShot (sound is recorded, not heard).</summary>

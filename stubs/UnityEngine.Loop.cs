@@ -55,7 +55,6 @@ namespace UnityEngine
 		public static void RunFrame(float deltaTime)
 		{
 			Time.frameCount++;
-			Time.unscaledDeltaTime = deltaTime;
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Input.NextFrame();
@@ -99,7 +98,7 @@ namespace UnityEngine
 			doomed.Clear();
 			scenes.Clear();
 			pendingLevel = null;
-			Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
+			Time.time = Time.deltaTime = 0;
 			Time.timeScale = 1;
 			Time.frameCount = 0;
 			Input.Reset();
@@ -354,7 +353,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		static System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-		public static float time, deltaTime, unscaledDeltaTime, timeScale = 1;
+		public static float time, deltaTime, timeScale = 1;
 		public static int frameCount;
 		public static float realtimeSinceStartup { get { return (float)watch.Elapsed.TotalSeconds; } }
 	}
@@ -398,11 +397,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write(message + "", Environment.StackTrace, LogType.Log); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write(message + "", Environment.StackTrace, LogType.Warning); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(message + "", Environment.StackTrace, LogType.Error); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Engine.LogException(e); }
 		internal static void Write(string condition, string stackTrace, LogType type)
 		{

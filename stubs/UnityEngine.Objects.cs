@@ -44,18 +44,12 @@ namespace UnityEngine
 			if (g) g.transform.root.gameObject.keep = true;
 		}
 		public static Object Instantiate(Object o) { return Engine.Clone(o, null); }
-		public static Object Instantiate(Object o, Vector3 position, Quaternion rotation)
-		{
-			Object c = Engine.Clone(o, t => { t.position = position; t.rotation = rotation; });
-			return c;
-		}
-		public static T Instantiate<T>(T o) where T : Object { return (T)Instantiate((Object)o); }
+		public static Object Instantiate(Object o, Vector3 position, Quaternion rotation) { return Engine.Clone(o, t => { t.position = position; t.rotation = rotation; }); }
 		public static Object FindObjectOfType(Type t)
 		{
 			Object[] a = FindObjectsOfType(t);
 			return a.Length > 0 ? a[0] : null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object[] FindObjectsOfType(Type t)
 		{
 			List<Object> r = new List<Object>();
@@ -68,7 +62,6 @@ namespace UnityEngine
 				}
 			return r.ToArray();
 		}
-		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
 	}
 
 	public sealed class GameObject : Object
@@ -118,7 +111,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-//DROP		public Component GetComponent(string type) { return comps.Find(c => c.GetType().Name == type && !c.destroyed); }
 		public Component[] GetComponents(Type t) { return comps.FindAll(c => t.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 		public Component GetComponentInChildren(Type t) { return GetComponentInChildren(t, false); }
@@ -192,27 +184,14 @@ namespace UnityEngine
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-//DROP		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Component GetComponent(Type t) { return go.GetComponent(t); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-//DROP		public Component GetComponent(string type) { return go.GetComponent(type); }
-//DROP		public Component[] GetComponents(Type t) { return go.GetComponents(t); }
-//DROP		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-//DROP		public Component GetComponentInChildren(Type t) { return go.GetComponentInChildren(t); }
-//DROP		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-//DROP		public Component[] GetComponentsInChildren(Type t) { return go.GetComponentsInChildren(t); }
-//DROP		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return go.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string method) { go.SendMessage(method); }
 		public void SendMessage(string method, object value) { go.SendMessage(method, value); }
-//DROP		public void SendMessage(string method, object value, SendMessageOptions options) { go.SendMessage(method, value, options); }
-//DROP		public void SendMessage(string method, SendMessageOptions options) { go.SendMessage(method, options); }
-//DROP		public void SendMessageUpwards(string method, object value, SendMessageOptions options) { go.SendMessageUpwards(method, value, options); }
-//DROP		public void BroadcastMessage(string method) { go.BroadcastMessage(method); }
-//DROP		public void BroadcastMessage(string method, object value, SendMessageOptions options) { go.BroadcastMessage(method, value, options); }
 	}
 
 	public class Behaviour : Component
