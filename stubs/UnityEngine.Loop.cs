@@ -463,12 +463,6 @@ namespace UnityEngine
 	{
 		public static int width = 1024, height = 768;
 		public static bool fullScreen;
-		public static void SetResolution(int w, int h, bool full)
-		{
-			width = w;
-			height = h;
-			fullScreen = full;
-		}
 	}
 
 	public static class SystemInfo

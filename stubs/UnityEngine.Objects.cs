@@ -37,7 +37,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { Destroy(o, 0); }
 		public static void Destroy(Object o, float t) { if (o) Engine.doomed.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
-		public static void DestroyImmediate(Object o) { Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject g = o is Component ? ((Component)o).gameObject : o as GameObject;
@@ -157,22 +156,6 @@ namespace UnityEngine
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, object value, SendMessageOptions options) { Engine.Send(new[] { this }, method, value, options); }
-		public void SendMessageUpwards(string method) { SendMessageUpwards(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, object value) { SendMessageUpwards(method, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, object value, SendMessageOptions options)
-		{
-			List<GameObject> l = new List<GameObject>();
-			for (Transform t = transform; t != null; t = t.parent) l.Add(t.gameObject);
-			Engine.Send(l, method, value, options);
-		}
-		public void BroadcastMessage(string method) { BroadcastMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, object value) { BroadcastMessage(method, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, object value, SendMessageOptions options)
-		{
-			List<GameObject> l = new List<GameObject>();
-			foreach (Transform t in GetComponentsInChildren<Transform>()) l.Add(t.gameObject);
-			Engine.Send(l, method, value, options);
-		}
 	}
 
 	public class Component : Object
@@ -221,7 +204,7 @@ namespace UnityEngine
 		{
 			if (!go.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
 			return Engine.Run(this, routine, null);
