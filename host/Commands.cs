@@ -61,7 +61,9 @@ public class Commands
 			g = args.Length < 2 ? null : Find(args[0], out error);
 			if (g == null || !float.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
 				return error ?? "usage: scroll PATH VALUE";
-			if (g.GetComponent<tk2dUIScrollbar>() != null)
+			if (!g.activeInHierarchy)
+				error = args[0] + " is not active";
+			else if (g.GetComponent<tk2dUIScrollbar>() != null)
 				g.GetComponent<tk2dUIScrollbar>().Value = value;
 			else if (g.GetComponent<tk2dUIScrollableArea>() != null)
 				g.GetComponent<tk2dUIScrollableArea>().Value = value;

@@ -9,16 +9,17 @@ using Object = UnityEngine.Object;
 
 public static class Scenes
 {
-	// behaviour -> the object that holds it; Panel* are the panel roots that SceneMain names (inactive, parked)
+	// behaviour -> the object that holds it; Panel* are the panel roots that SceneMain names (inactive, parked);
+	// the interstitial's panel is a child, as its downloads run while the panel is hidden
 	const string OBJECTS = "GameMenuBehaviour:PanelLeftGameMenu PuzzleMenuBehaviour:PanelLeftPuzzleMenu BoardGroupList:PanelRightBoardsGroups " +
 		"BoardList:PanelRightBoards GoalList:PanelRightGoals OptionsBehaviour:PanelRightOptions FriendsBehaviour:PanelRightFriends " +
 		"UpgradeBehaviour:PanelRightUpgrade StartupBehaviour:PanelRightStartup CreditsBehaviour:PanelRightCredits HelpBehaviour:PanelRightHelp " +
 		"ShareListBehaviour:PanelRightShareList MessageBoxBehaviour:PanelMessageBox ProfilesBehaviour:PanelProfiles " +
-		"PopupMessageBehaviour:PanelPopupMessage PopupProgressBehaviour:PanelPopupProgress NorvitiaAdInterstitial:PanelNorvitiaAdInterstitial " +
+		"PopupMessageBehaviour:PanelPopupMessage PopupProgressBehaviour:PanelPopupProgress NorvitiaAdInterstitial:AdInterstitial " +
 		"StarsBehaviour:PanelLeftGameMenu/Stars Board:Board Tutorial:Tutorial FinishedBehaviour:Board/Finished NorvitiaAdBanner:AdBanner " +
 		"SoundCore:SoundCore MusicPlayer:MusicPlayer FacebookBehaviour:Facebook FpsLabel:FpsLabel";
 	// methods named Button* that code calls but no button sends; fields that start empty
-	const string SKIP = " SceneMain.ButtonHint SceneMain.ButtonRestartBoard GameMenuBehaviour.ButtonCheat Tile.ButtonTile LastActiveButton ";
+	const string SKIP = " SceneMain.ButtonHint SceneMain.ButtonRestartBoard GameMenuBehaviour.ButtonCheat MessageBoxBehaviour.ButtonBack Tile.ButtonTile LastActiveButton ";
 	// field -> the object it shares (when the names alone don't tell)
 	const string ALIASES = " GoPackButtonBuy1=ButtonBuyPack1 GoPackButtonBuy2=ButtonBuyPack2 GoMoreGames=ButtonMoreGames GoDownloadHD=ButtonDownloadHD " +
 		"GoPromoCode=ButtonPromoCode DownloadTexture=SpriteTexture ";
@@ -83,10 +84,11 @@ public static class Scenes
 		{
 			string[] p = s.Split(':', '/');
 			GameObject g = Child(p.Length > 2 ? Find(root.transform, p[1]) : root.transform, p[p.Length - 1]);
-			if (g.name.StartsWith("Panel"))
+			GameObject panel = p[0] == "NorvitiaAdInterstitial" ? Child(g.transform, "PanelNorvitiaAdInterstitial") : g;
+			if (panel.name.StartsWith("Panel"))
 			{
-				g.SetActive(false);
-				g.transform.localPosition = SceneMain.POSITION_COMPLETELY_HIDDEN;
+				panel.SetActive(false);
+				panel.transform.localPosition = SceneMain.POSITION_COMPLETELY_HIDDEN;
 			}
 			if (p[0] == "SoundCore" || p[0] == "MusicPlayer")
 				g.AddComponent<AudioSource>();
@@ -155,8 +157,8 @@ public static class Scenes
 	static void Fill(Component c)
 	{
 		Type type = c.GetType();
-		Transform at = c.transform;
 		GameObject go = c.gameObject;
+		Transform at = Find(c.transform, "Panel" + type.Name) ?? c.transform;
 		Before(c, at, go);
 		foreach (MethodInfo m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			if (m.DeclaringType.Assembly == game && m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && Regex.IsMatch(m.Name, "^(Button|Norvitia)")

@@ -36,6 +36,8 @@ public class FpsLabel : MonoBehaviour
             float fps = accum / frames;
             theFrameRate = fps;
             sFPS = fps.ToString("f" + Mathf.Clamp(nbDecimal, 0, 10));
+            TextFps.text = sFPS;
+            TextFps.Commit();
          
             accum = 0.0f;
             frames = 0;

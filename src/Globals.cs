@@ -811,7 +811,7 @@ extraBoundingItem, false);
         csum += key[12];
         csum += key[13];
         
-        unCutValue = int.Parse(csum);
+        if (!int.TryParse(csum, out unCutValue)) return false;
         unCutValue /= r + s;
 
         //PASSCODE

@@ -1,5 +1,5 @@
 // Stand-in for the Unibill billing plug-in. It answers unpaid: the biller gets ready with the game's
-// two packs, purchases fail, restores find nothing, and purchase counts are 0 unless a test sets them.
+// two packs, purchases fail, restores find nothing bought, and purchase counts are 0 unless a test sets them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,8 +62,12 @@ public static class Unibiller
 			onPurchaseFailed(Array.Find(AllNonConsumablePurchasableItems ?? new PurchasableItem[0], p => p.Id == id) ?? new PurchasableItem(id));
 	}
 
+	// a restore replays a purchase event for each item bought (none, unless a test set a count)
 	public static void restoreTransactions()
 	{
+		foreach (PurchasableItem item in AllNonConsumablePurchasableItems ?? new PurchasableItem[0])
+			if (GetPurchaseCount(item) > 0 && onPurchaseCompleteEvent != null)
+				onPurchaseCompleteEvent(new PurchaseEvent { PurchasedItem = item });
 		if (onTransactionsRestored != null)
 			onTransactionsRestored(true);
 	}

@@ -149,9 +149,10 @@ public class tk2dUIItem : MonoBehaviour
 	public bool SimulateClick()
 	{
 		if (!gameObject.activeInHierarchy) return false;
+		// the click comes before the release: the game's list rows count a release with no click as a click
 		OnDownUIItem?.Invoke(this);
-		OnReleaseUIItem?.Invoke(this);
 		OnClickUIItem?.Invoke(this);
+		OnReleaseUIItem?.Invoke(this);
 		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
 			sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.DontRequireReceiver);
 		return true;

@@ -1,0 +1,406 @@
+// The board's jobs through the game as the host runs it (tutorial, board list, play, finish, goals) and the rules
+// they rest on (free tiles and matches, solvable deals, undo, stars and best time, list numbering, daily, stars count).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+using P = NorvitiaPlatform.PlatformType;
+
+public class BoardTests : IDisposable
+{
+	readonly StringWriter log = new StringWriter();
+	readonly TextWriter stderr = Console.Error;
+
+	public BoardTests()
+	{
+		Console.SetError(log);
+	}
+
+	public void Dispose()
+	{
+		Console.SetError(stderr);
+	}
+
+	static Board B { get { return SceneMain.Instance.TheBoard; } }
+	static List<Tile> Left() { return B.ListTiles.FindAll(t => t.IsOnBoard); }
+	static Tile At(int x, int y, int z) { return B.ListTiles.Find(t => t.X == x && t.Y == y && t.Z == z); }
+	static string Text(string key) { return Globals.TextManager.GetText(key); }
+	// what the screen shows under path, one object after another: "Item-000 [button]|TextBoardNumber \"1\"|..."
+	static string Shown(Game g, string path = "") { return Regex.Replace(g.Show(path), @"\s*\n\s*", "|"); }
+	static string Faces(IEnumerable<Tile> tiles) { return string.Join(",", tiles.Select(t => t.Face)); }
+	static string Sorted(IEnumerable<Tile> tiles) { return string.Join(",", tiles.Select(t => t.Face).OrderBy(f => f, StringComparer.Ordinal)); }
+
+	// the rule as issue 5 gives it: no tile lies on it (a higher layer overlapping), and its left or right side is open
+	static bool Free(Tile t, List<Tile> among)
+	{
+		bool left = false, right = false;
+		foreach (Tile o in among)
+			if (o != t && Math.Abs(o.Y - t.Y) < 2)
+			{
+				if (o.Z > t.Z && Math.Abs(o.X - t.X) < 2)
+					return false;
+				left |= o.Z == t.Z && o.X == t.X - 2;
+				right |= o.Z == t.Z && o.X == t.X + 2;
+			}
+		return !(left && right);
+	}
+
+	// a way to clear the tiles left (depth first, dead ends remembered), or null when there is none
+	static List<Tile[]> Solve(List<Tile> left, HashSet<ulong> dead)
+	{
+		if (left.Count == 0)
+			return new List<Tile[]>();
+		ulong key = 0;
+		foreach (Tile t in left)
+			key |= 1UL << t.Slot;
+		if (!dead.Add(key))
+			return null;
+		List<Tile> free = left.FindAll(t => Free(t, left));
+		for (int i = 0; i < free.Count; i++)
+			for (int j = i + 1; j < free.Count; j++)
+				if (free[i].Face == free[j].Face)
+				{
+					Tile a = free[i], b = free[j];
+					List<Tile[]> rest = Solve(left.FindAll(t => t != a && t != b), dead);
+					if (rest != null)
+					{
+						rest.Insert(0, new Tile[] { a, b });
+						return rest;
+					}
+				}
+		return null;
+	}
+
+	static List<Tile[]> Solution() { return Solve(Left(), new HashSet<ulong>()); }
+
+	static void Click(Game g, Tile t) { Assert.Equal(string.Empty, g.Run("click Board/" + t.name)); }
+
+	// clicks out the given number of pairs of a solution (all by default)
+	static void Play(Game g, int pairs = 999)
+	{
+		List<Tile[]> path = Solution();
+		Assert.NotNull(path);
+		foreach (Tile[] pair in path.Take(pairs))
+		{
+			Click(g, pair[0]);
+			Click(g, pair[1]);
+		}
+	}
+
+	// a new player past the tutorial (played out), so the menus show
+	static Game Started(P platform = P.PC)
+	{
+		Game g = new Game(platform);
+		Play(g);
+		g.Run("wait 1");
+		return g;
+	}
+
+	// opens the board list (the game menu, then Boards)
+	static void OpenList(Game g)
+	{
+		if (SceneMain.Instance.TheGameMenuBehaviour.PanelState != NorvitiaPanel.PANEL_STATE.SHOWING)
+			Assert.Equal(string.Empty, g.Run("click ButtonMenu"));
+		if (SceneMain.Instance.TheBoardGroupList.PanelState != NorvitiaPanel.PANEL_STATE.SHOWING)
+			Assert.Equal(string.Empty, g.Run("click PanelLeftGameMenu/ButtonBoards"));
+	}
+
+	// the board list's row (0 = daily; groups from 1, then the upsell row) and, for a group, the board's row in it
+	static void Choose(Game g, int row, int board = -1)
+	{
+		OpenList(g);
+		Assert.Equal(string.Empty, g.Run("click PanelRightBoardsGroups/Item-" + row.ToString("000")));
+		if (board >= 0)
+			Assert.Equal(string.Empty, g.Run("click PanelRightBoards/Item-" + board.ToString("000")));
+	}
+
+	//----------
+	//  Jobs
+	//----------
+
+	[Fact]
+	public void TutorialPlaysOnFirstLaunchWithItsMessagesToItsEnd()
+	{
+		using Game g = new Game();
+		Assert.Equal(Board.BOARD_TUTORIAL, B.CurrentBoardData.BoardFile);
+		g.Run("wait 1");
+		Assert.Contains("\"" + Text("tutorial match") + "\"", g.Show("Tutorial"));
+		Assert.DoesNotContain("ButtonMenu", g.Show());
+		List<Tile[]> path = Solution();
+		Assert.Equal(3, path.Count);
+		Play(g, 1);
+		g.Run("wait 1");
+		Assert.Contains(Text("tutorial match"), g.Show("Tutorial"));
+		Play(g, 1);
+		g.Run("wait 1");
+		Assert.Contains("\"" + Text("tutorial last") + "\"", g.Show("Tutorial"));
+		Play(g, 1);
+		g.Run("wait 1");
+		string screen = g.Show();
+		Assert.DoesNotContain("TutorialMessage", screen);
+		Assert.Contains("Finished", screen);
+		Assert.Contains("ButtonMenu [button]", screen);
+		Assert.False(SceneMain.Instance.TheTutorial.IsActive);
+		// played once: the next start shows the startup panel, not the tutorial
+		using Game h = g.Restart();
+		Assert.NotEqual(Board.BOARD_STATE.PLAYING, B.BoardState);
+		Assert.DoesNotContain("Tutorial", h.Show());
+	}
+
+	[Fact]
+	public void BoardListShowsDailyGroupsWithProgressAndUpsell()
+	{
+		using Game g = Started();
+		OpenList(g);
+		string groups = Shown(g, "PanelRightBoardsGroups/ListParent");
+		Assert.Contains("Item-000 [button]|SpriteBackground <sprite #ffffff1a>|TextBoardNumber \"" + Text("daily board") + "\"|SpriteBoard <daily>", groups);
+		Assert.Contains("Item-001 [button]|LabelDescription \"" + Text("boards") + " 1-50\"|", groups + "|");
+		Assert.Contains("Item-002 [button]|SpriteBackground <sprite #ffffff1a>|TextBoardNumber \"" + Text("more boards") + "\"|SpriteBoard <info>", groups);
+		g.Run("click PanelRightBoardsGroups/Item-001");
+		Assert.Contains("Item-049 [button]|TextBoardNumber \"50\"|SpriteStar <stars-0>", Shown(g, "PanelRightBoards"));
+		Assert.Equal(string.Empty, g.Run("click PanelRightBoards/Item-002"));
+		Assert.Equal("standard/003", B.CurrentBoardData.BoardFile);
+		Assert.Equal(Board.BOARD_STATE.PLAYING, B.BoardState);
+		Assert.DoesNotContain("PanelRightBoards", g.Show());
+		Play(g);
+		g.Run("wait 1");
+		OpenList(g);
+		Assert.Contains("LabelProgress \"2%\"", g.Show("PanelRightBoardsGroups/Item-001"));
+		g.Run("click PanelRightBoardsGroups/Item-001");
+		Assert.Contains("TextBoardNumber \"3\"|TextBestTime \"00:", Shown(g, "PanelRightBoards/Item-002"));
+		Assert.Contains("<stars-3>", Shown(g, "PanelRightBoards/Item-002"));
+		Choose(g, 0);
+		Assert.StartsWith(BoardGroupList.PATH_DAILY, B.CurrentBoardData.BoardFile);
+		Choose(g, 2);
+		Assert.Equal(NorvitiaPanel.PANEL_STATE.SHOWING, SceneMain.Instance.TheUpgradeBehaviour.PanelState);
+	}
+
+	[Fact]
+	public void PlayingMatchesFreePairsAndShowsTimeAndMatchesLeft()
+	{
+		using Game g = Started();
+		Choose(g, 1, 0);
+		Assert.Equal("standard/001", B.CurrentBoardData.BoardFile);
+		Assert.Equal(36, Left().Count);
+		// locked tiles are darkened and do not select; a free one does, and a second click lets it go
+		Tile under = At(4, 2, 0), closed = At(2, 0, 0), corner = At(0, 0, 0);
+		Assert.Contains(under.name + " <tile-" + under.Face + " #999999>", Shown(g, "Board"));
+		Click(g, under);
+		Click(g, closed);
+		Assert.DoesNotContain("-selected", g.Show("Board"));
+		Click(g, corner);
+		Assert.Contains(corner.name + " <tile-" + corner.Face + "-selected>", Shown(g, "Board"));
+		Click(g, corner);
+		Assert.DoesNotContain("-selected", g.Show("Board"));
+		Tile[] pair = Solution()[0];
+		Click(g, pair[0]);
+		Click(g, pair[1]);
+		string board = g.Show("Board");
+		Assert.DoesNotContain(pair[0].name, board);
+		Assert.DoesNotContain(pair[1].name, board);
+		Assert.Equal(34, Left().Count);
+		List<Tile> left = Left();
+		List<Tile> free = left.FindAll(t => Free(t, left));
+		int matches = free.Sum(a => free.Count(b => b.Slot > a.Slot && b.Face == a.Face));
+		Assert.Equal(Text("matches left").Replace("#", matches.ToString()), SceneMain.Instance.TextMatchesLeft.text);
+		// time: mm:ss of the time played
+		float before = B.TimePlayed;
+		g.Run("wait 65");
+		Assert.InRange(B.TimePlayed - before, 64.9f, 65.1f);
+		Assert.Equal(string.Format("{0:00}:{1:00}", (int)B.TimePlayed / 60, (int)B.TimePlayed % 60), SceneMain.Instance.TextTime.text);
+		Assert.StartsWith("01:", SceneMain.Instance.TextTime.text);
+		// quick match: a free tile whose free partner is unique goes with it at once
+		Globals.TheOptions.QuickMatch = true;
+		Tile quick = free.First(a => free.Count(b => b.Face == a.Face) == 2);
+		Click(g, quick);
+		Assert.False(quick.IsOnBoard);
+		Assert.Equal(32, Left().Count);
+	}
+
+	[Fact]
+	public void PuzzleMenuUndoesHintsShufflesAndRestarts()
+	{
+		using Game g = Started();
+		Choose(g, 1, 0);
+		string deal = Faces(B.ListTiles);
+		List<Tile[]> path = Solution();
+		Play(g, 2);
+		Assert.Equal(string.Empty, g.Run("click ButtonPuzzleMenu"));
+		string undo = Shown(g, "UndoList");
+		Assert.Contains("Undo-001|TileA <tile-" + path[1][0].Face + ">|TileB <tile-" + path[1][1].Face + ">", undo);
+		Assert.Contains("Undo-000|TileA <tile-" + path[0][0].Face + ">", undo);
+		Assert.Equal(string.Empty, g.Run("click ButtonUndo"));
+		Assert.True(path[1][0].IsOnBoard && path[1][1].IsOnBoard);
+		Assert.Equal(34, Left().Count);
+		Assert.DoesNotContain("Undo-001", g.Show("UndoList"));
+		// hint: a free pair of one face lights up
+		Assert.Equal(string.Empty, g.Run("click PanelLeftPuzzleMenu/ButtonHint"));
+		List<Tile> hinted = Left().FindAll(t => g.Show("Board/" + t.name).Contains("-hint>"));
+		Assert.Equal(2, hinted.Count);
+		Assert.Equal(hinted[0].Face, hinted[1].Face);
+		Assert.True(Free(hinted[0], Left()) && Free(hinted[1], Left()));
+		Assert.Equal(1, B.HintsUsed);
+		// shuffle: the faces left dealt again, still solvable
+		string faces = Faces(Left()), sorted = Sorted(Left());
+		g.Run("wait 1");
+		Assert.Equal(string.Empty, g.Run("click ButtonPuzzleMenu", "click PanelLeftPuzzleMenu/ButtonShuffle").Trim());
+		Assert.Equal(1, B.ShufflesUsed);
+		Assert.Equal(sorted, Sorted(Left()));
+		Assert.NotEqual(faces, Faces(Left()));
+		Assert.NotNull(Solution());
+		// restart: the same deal from the start
+		g.Run("wait 1");
+		Assert.Equal(string.Empty, g.Run("click ButtonPuzzleMenu", "click PanelLeftPuzzleMenu/ButtonRestart").Trim());
+		Assert.Equal(deal, Faces(B.ListTiles));
+		Assert.Equal(36, Left().Count);
+		Assert.Empty(B.UndoList);
+		Assert.True(B.TimePlayed < 1.1f && B.HintsUsed == 0 && B.ShufflesUsed == 0);
+	}
+
+	[Fact]
+	public void FinishingShowsAndKeepsStarsAndTimeAndReachesAGoal()
+	{
+		using Game g = Started();
+		int stars = Globals.TheOptions.StarsCount;
+		Choose(g, 1, 0);
+		BoardData data = B.CurrentBoardData;
+		Play(g);
+		g.Run("wait 3");
+		Assert.Equal(Board.BOARD_STATE.FINISHED, B.BoardState);
+		int time = B.LastSetTime;
+		Assert.InRange(time, 30, 40);
+		string time36 = string.Format("{0:00}:{1:00}", time / 60, time % 60);
+		Assert.Contains("StarCompleted1 <sprite>|StarCompleted2 <sprite>|StarCompleted3 <sprite>|LabelTime \"" + Text("no hint") + "\\n03:00\"|"
+			+ "LabelLastStar \"" + Text("no hint") + "\\n" + Text("shuffle") + "\"|TextTime \"" + time36 + "\"", Shown(g, "Finished"));
+		Assert.True(data.Completed && data.CompletedTime == time && data.GetNumCompletedStars() == 3);
+		// the first finished board reaches the first goal, which pays its stars as it shows
+		Assert.Contains("\"" + Text("goal reached") + "\\n" + Globals.TheGoalManager.ListGoals[0].GetText() + "\"", g.Show("PanelPopupMessage"));
+		Assert.Equal(stars + 3 + 5, Globals.TheOptions.StarsCount);
+		Assert.Contains("Got Achievement - 1", log.ToString());
+		// no rating asked on a build that is not a rate build
+		Assert.Equal(0, Globals.TheOptions.RateAskCount);
+		// kept over a restart
+		using Game h = g.Restart();
+		Assert.Equal(stars + 8, Globals.TheOptions.StarsCount);
+		data = SceneMain.Instance.TheBoardGroupList.ListAllBoardDataItems[0];
+		Assert.True(data.Completed && data.CompletedTime == time && data.GetNumCompletedStars() == 3);
+		Assert.True(Globals.TheGoalManager.ListGoals[0].Obtained);
+		Choose(h, 1);
+		Assert.Contains("TextBoardNumber \"1\"|TextBestTime \"" + time36 + "\"|SpriteStar <stars-3>|SpriteClock", Shown(h, "PanelRightBoards/Item-000"));
+	}
+
+	[Fact]
+	public void RateBuildAsksForARatingAfterEnoughFinishes()
+	{
+		using Game g = new Game(P.GooglePlay);
+		OnlineOptions.showrating = 1;
+		Globals.TheOptions.RateAskCount = NorvitiaNetwork.ASKRATE_COUNT - 2;
+		Play(g);
+		g.Run("wait 2");
+		Assert.Equal(NorvitiaNetwork.ASKRATE_COUNT - 1, Globals.TheOptions.RateAskCount);
+		Assert.DoesNotContain("LabelMessageRate", g.Show());
+		Choose(g, 1, 0);
+		Play(g);
+		g.Run("wait 2");
+		Assert.Contains("LabelMessageRate \"" + Text("rate message").Replace("#", "10") + "\"", g.Show("PanelMessageBox"));
+	}
+
+	[Fact]
+	public void GoalsPanelShowsProgressAndReachedGoalsAreReported()
+	{
+		using Game g = Started();
+		Globals.TheGoalManager.NumCompletedBoards = 9;
+		int stars = Globals.TheOptions.StarsCount;
+		Choose(g, 1, 0);
+		Play(g);
+		// goals 1 and 2 (1 and 10 boards) and 7 (a board with all stars): reported, and paid as their messages show
+		g.Run("wait 15");
+		Assert.Equal(stars + 3 + 5 + 10 + 5, Globals.TheOptions.StarsCount);
+		Assert.Equal("1 2 7", string.Join(" ", Regex.Matches(log.ToString(), "Got Achievement - (\\d+)").Select(m => m.Groups[1].Value)));
+		Assert.Equal(string.Empty, g.Run("click ButtonMenu", "click ButtonGoals").Trim());
+		string goals = Shown(g, "PanelRightGoals");
+		Assert.Contains("Goal-002|LabelDescription \"" + Globals.TheGoalManager.ListGoals[1].GetText() + "\"|LabelProgress \"10/10  +10\"|SpriteObtained <sprite>|Goal-003", goals);
+		Assert.Contains("LabelProgress \"10/100  +25\"|Goal-004|", goals);
+		Assert.Contains("LabelProgress \"1/1  +5\"|SpriteObtained <sprite>|Goal-008|", goals);
+		Assert.Contains("LabelProgress \"1/10  +10\"|Goal-009|", goals);
+	}
+
+	//----------
+	//  Rules
+	//----------
+
+	[Fact]
+	public void OnlyFreeTilesSelectAndOnlyEqualFacesMatch()
+	{
+		using Game g = Started();
+		Choose(g, 1, 0);
+		// every face its own but for the tiles below (the shared layout: rows y 0-6 x 0-10, layer 1 y 2-4 x 2-8, layer 2 x 4-6)
+		B.ListTiles.ForEach(t => t.Face = "f" + t.Slot);
+		At(0, 0, 0).Face = At(0, 6, 0).Face = "east";
+		At(10, 0, 0).Face = "west";
+		At(0, 2, 0).Face = At(10, 2, 0).Face = At(4, 2, 0).Face = "red";
+		At(0, 4, 0).Face = At(10, 4, 0).Face = At(10, 6, 0).Face = "green";
+		B.UpdateTilesetStates();
+		Globals.TheOptions.QuickMatch = false;
+		// a tile with one on it, one with both sides closed: not selected; a layer's end tile is
+		Click(g, At(4, 2, 1));
+		Click(g, At(2, 0, 0));
+		Assert.Empty(B.ListTiles.FindAll(t => t.IsSelected));
+		Click(g, At(2, 2, 1));
+		Assert.True(At(2, 2, 1).IsSelected);
+		// different faces do not match: the second is selected instead
+		Click(g, At(0, 0, 0));
+		Click(g, At(10, 0, 0));
+		Assert.True(At(0, 0, 0).IsOnBoard && At(10, 0, 0).IsOnBoard && At(10, 0, 0).IsSelected && !At(0, 0, 0).IsSelected);
+		Click(g, At(0, 0, 0));
+		Click(g, At(0, 6, 0));
+		Assert.False(At(0, 0, 0).IsOnBoard || At(0, 6, 0).IsOnBoard);
+		// its left side open now, the next one in the row selects
+		Click(g, At(2, 0, 0));
+		Assert.True(At(2, 0, 0).IsSelected);
+		// quick match: a unique free partner (a locked one does not count) goes at once; with two it only selects
+		Globals.TheOptions.QuickMatch = true;
+		Click(g, At(0, 2, 0));
+		Assert.False(At(0, 2, 0).IsOnBoard || At(10, 2, 0).IsOnBoard);
+		Assert.True(At(4, 2, 0).IsOnBoard);
+		Click(g, At(0, 4, 0));
+		Assert.True(At(0, 4, 0).IsSelected && At(10, 4, 0).IsOnBoard && At(10, 6, 0).IsOnBoard);
+		Assert.Equal(4, B.UndoList.Count + 2);
+	}
+
+	[Theory]
+	[InlineData("standard/001")]
+	[InlineData("premium/premium-037")]
+	[InlineData("daily/daily-042")]
+	[InlineData("standard/tutorial")]
+	public void EachBoardFileDealsTheSameSolvableBoard(string file)
+	{
+		using Game g = Started();
+		B.StartBoard(new BoardData { BoardFile = file });
+		string deal = Faces(B.ListTiles);
+		B.StartBoard(new BoardData { BoardFile = file });
+		Assert.Equal(deal, Faces(B.ListTiles));
+		if (file == Board.BOARD_TUTORIAL)
+		{
+			// the same in another run of the program (a seed from string.GetHashCode would differ)
+			string dir = Path.Combine(g.Dir, "other");
+			System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet",
+				"\"" + typeof(Scenes).Assembly.Location + "\" --data \"" + dir + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
+			p.StandardInput.Write("show Board\nquit\n");
+			p.StandardInput.Close();
+			string shown = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			Assert.Equal(deal, string.Join(",", Regex.Matches(shown, "<tile-([^ >]+)").Select(m => m.Groups[1].Value)));
+		}
+		B.StartBoard(new BoardData { BoardFile = file + "0" });
+		Assert.NotEqual(deal, Faces(B.ListTiles));
+		B.StartBoard(new BoardData { BoardFile = file });
+		Assert.All(B.ListTiles.GroupBy(t => t.Face), k => Assert.Equal(0, k.Count() % 2));
+		Play(g);
+		Assert.Equal(Board.BOARD_STATE.FINISHED, B.BoardState);
+		Assert.Equal(0, B.ShufflesUsed);
+	}
+}
