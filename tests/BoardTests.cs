@@ -341,16 +341,21 @@ public class BoardTests : IDisposable
 		B.ListTiles.ForEach(t => t.Face = "f" + t.Slot);
 		At(0, 0, 0).Face = At(0, 6, 0).Face = "east";
 		At(10, 0, 0).Face = "west";
+		At(2, 2, 1).Face = At(8, 2, 1).Face = "blue";
 		At(0, 2, 0).Face = At(10, 2, 0).Face = At(4, 2, 0).Face = "red";
 		At(0, 4, 0).Face = At(10, 4, 0).Face = At(10, 6, 0).Face = "green";
 		B.UpdateTilesetStates();
 		Globals.TheOptions.QuickMatch = false;
-		// a tile with one on it, one with both sides closed: not selected; a layer's end tile is
-		Click(g, At(4, 2, 1));
-		Click(g, At(2, 0, 0));
-		Assert.Empty(B.ListTiles.FindAll(t => t.IsSelected));
+		// a layer's end tiles select and match; then one with a tile on it (its left side open) and ones with both
+		// sides closed (nothing on it) do not select
 		Click(g, At(2, 2, 1));
 		Assert.True(At(2, 2, 1).IsSelected);
+		Click(g, At(8, 2, 1));
+		Assert.False(At(2, 2, 1).IsOnBoard || At(8, 2, 1).IsOnBoard);
+		Click(g, At(4, 2, 1));
+		Click(g, At(2, 2, 0));
+		Click(g, At(2, 0, 0));
+		Assert.Empty(B.ListTiles.FindAll(t => t.IsSelected));
 		// different faces do not match: the second is selected instead
 		Click(g, At(0, 0, 0));
 		Click(g, At(10, 0, 0));
@@ -368,7 +373,7 @@ public class BoardTests : IDisposable
 		Assert.True(At(4, 2, 0).IsOnBoard);
 		Click(g, At(0, 4, 0));
 		Assert.True(At(0, 4, 0).IsSelected && At(10, 4, 0).IsOnBoard && At(10, 6, 0).IsOnBoard);
-		Assert.Equal(4, B.UndoList.Count + 2);
+		Assert.Equal(3, B.UndoList.Count);
 	}
 
 	[Theory]
@@ -388,7 +393,7 @@ public class BoardTests : IDisposable
 			// the same in another run of the program (a seed from string.GetHashCode would differ)
 			string dir = Path.Combine(g.Dir, "other");
 			System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet",
-				"\"" + typeof(Scenes).Assembly.Location + "\" --data \"" + dir + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
+				"\"" + typeof(Scenes).Assembly.Location + "\" --data \"" + dir + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true });
 			p.StandardInput.Write("show Board\nquit\n");
 			p.StandardInput.Close();
 			string shown = p.StandardOutput.ReadToEnd();
@@ -402,5 +407,234 @@ public class BoardTests : IDisposable
 		Play(g);
 		Assert.Equal(Board.BOARD_STATE.FINISHED, B.BoardState);
 		Assert.Equal(0, B.ShufflesUsed);
+	}
+
+	[Fact]
+	public void ShufflesKeepTheBoardSolvableAndOneWithoutMatchesShufflesItself()
+	{
+		using Game g = Started();
+		Choose(g, 1, 0);
+		// faces dealt (by a fixed seed) so that one free pair is left and none after it: matching it shuffles
+		System.Random rnd = new System.Random(7);
+		List<Tile> left = Left();
+		for (int tries = 0; ; tries++)
+		{
+			List<int> kinds = Enumerable.Range(0, left.Count).Select(n => n / 2).OrderBy(n => rnd.Next()).ToList();
+			for (int i = 0; i < left.Count; i++)
+				left[i].Face = "f" + kinds[i];
+			List<Tile> free = left.FindAll(t => Free(t, left));
+			List<Tile> pair = free.FindAll(a => free.Count(b => b.Face == a.Face) == 2);
+			List<Tile> after = left.Except(pair).ToList();
+			List<Tile> freeAfter = after.FindAll(t => Free(t, after));
+			if (pair.Count == 2 && free.Count(a => free.Count(b => b.Face == a.Face) > 1) == 2 && freeAfter.GroupBy(t => t.Face).All(k => k.Count() == 1))
+			{
+				string sorted = Sorted(after);
+				Click(g, pair[0]);
+				Click(g, pair[1]);
+				Assert.Contains("\"" + Text("no more matches") + "\"", g.Show("PanelPopupMessage"));
+				Assert.Equal(0, B.ShufflesUsed);
+				Assert.Equal(sorted, Sorted(Left()));
+				Assert.NotNull(Solution());
+				break;
+			}
+			Assert.True(tries < 1000);
+		}
+		for (int i = 1; i <= 3; i++)
+		{
+			string sorted = Sorted(Left()), faces = Faces(Left());
+			Assert.True(B.Shuffle(false));
+			Assert.Equal(i, B.ShufflesUsed);
+			Assert.Equal(sorted, Sorted(Left()));
+			Assert.NotEqual(faces, Faces(Left()));
+			Assert.NotNull(Solution());
+			Play(g, 3);
+		}
+	}
+
+	[Fact]
+	public void UndoPutsTheLastPairBackAndTheBoardInPlayIsKept()
+	{
+		using Game g = Started();
+		Choose(g, 1, 0);
+		List<Tile[]> path = Solution();
+		Play(g, 3);
+		Assert.Equal(string.Empty, g.Run("click ButtonPuzzleMenu", "click PanelLeftPuzzleMenu/ButtonHint").Trim());
+		float time = B.TimePlayed;
+		Assert.Equal(string.Empty, g.Run("click ButtonPuzzleMenu", "click ButtonUndo").Trim());
+		Assert.True(path[2][0].IsOnBoard && path[2][1].IsOnBoard && !path[1][0].IsOnBoard);
+		Assert.Equal(2, B.UndoList.Count);
+		Assert.True(B.TimePlayed > time);
+		Assert.DoesNotContain("-hint", g.Show("Board"));
+		// the board in play, its undo list, time and hints come back on the next start
+		string faces = Faces(B.ListTiles);
+		string slots = string.Join(",", Left().Select(t => t.Slot));
+		time = B.TimePlayed;
+		using Game h = g.Restart();
+		Assert.Equal(Board.BOARD_STATE.PLAYING, B.BoardState);
+		Assert.Equal("standard/001", B.CurrentBoardData.BoardFile);
+		Assert.Same(SceneMain.Instance.TheBoardGroupList.ListAllBoardDataItems[0], B.CurrentBoardData);
+		Assert.Equal(faces, Faces(B.ListTiles));
+		Assert.Equal(slots, string.Join(",", Left().Select(t => t.Slot)));
+		Assert.InRange(B.TimePlayed, time, time + 1.1f);
+		Assert.Equal(1, B.HintsUsed);
+		Assert.Equal(string.Empty, h.Run("click ButtonPuzzleMenu", "click ButtonUndo", "click ButtonUndo", "click ButtonUndo").Trim());
+		Assert.Equal(36, Left().Count);
+		Assert.Empty(B.UndoList);
+		Assert.Equal(faces, Faces(B.ListTiles));
+	}
+
+	[Fact]
+	public void StarsAreAddedUpAndTheBestTimeKeptInThePackedSaveInt()
+	{
+		// the packed int: star 2, 1, 0 as the 10^8, 10^7, 10^6 digits, the time below; -1 is unplayed
+		for (int stars = 0; stars < 8; stars++)
+			foreach (int seconds in new int[] { 0, 95, 99999 })
+			{
+				BoardData a = new BoardData { CompletedTime = seconds, CompletedStars = new bool[] { (stars & 1) != 0, (stars & 2) != 0, (stars & 4) != 0 } };
+				BoardData b = new BoardData();
+				b.SetSaveInt(a.GetSaveInt());
+				Assert.True(b.Completed && b.CompletedTime == seconds && b.CompletedStars.SequenceEqual(a.CompletedStars));
+			}
+		BoardData c = new BoardData { CompletedTime = 95, CompletedStars = new bool[] { true, false, true } };
+		Assert.Equal(101000095, c.GetSaveInt());
+		c.SetSaveInt(-1);
+		Assert.True(!c.Completed && c.CompletedTime == -1 && c.GetNumCompletedStars() == 0);
+		// played: with a hint (star 0), slowly without (stars 0 and 2, time kept), fast with a shuffle (star 1, time taken)
+		using Game g = Started();
+		Globals.TheGoalManager.ListGoals.ForEach(k => k.Obtained = true);
+		int count = Globals.TheOptions.StarsCount;
+		Choose(g, 1, 0);
+		BoardData data = B.CurrentBoardData;
+		B.TimePlayed = 100;
+		Assert.Equal(string.Empty, g.Run("click ButtonPuzzleMenu", "click PanelLeftPuzzleMenu/ButtonHint").Trim());
+		Play(g);
+		int first = B.LastSetTime;
+		Assert.True(data.CompletedStars.SequenceEqual(new bool[] { true, false, false }) && data.CompletedTime == first && first > 100);
+		Assert.Equal(count + 1, Globals.TheOptions.StarsCount);
+		Choose(g, 1, 0);
+		B.TimePlayed = 500;
+		Play(g);
+		g.Run("wait 2");
+		Assert.True(data.CompletedStars.SequenceEqual(new bool[] { true, false, true }) && data.CompletedTime == first);
+		Assert.Equal(count + 2, Globals.TheOptions.StarsCount);
+		Assert.Contains("StarCompleted1 <sprite>|StarCompleted3 <sprite>|LabelTime", Shown(g, "Finished"));
+		Choose(g, 1, 0);
+		Assert.True(B.Shuffle(false));
+		Play(g);
+		Assert.True(data.GetNumCompletedStars() == 3 && data.CompletedTime == B.LastSetTime && B.LastSetTime < first);
+		Assert.Equal(count + 3, Globals.TheOptions.StarsCount);
+		using Game h = g.Restart();
+		Assert.Equal(111000000 + data.CompletedTime, Globals.TheSavegame.save.GetInt("s.b.standard-001", -1, false, false, false));
+		Assert.Equal(data.GetSaveInt(), SceneMain.Instance.TheBoardGroupList.ListAllBoardDataItems[0].GetSaveInt());
+	}
+
+	[Fact]
+	public void BoardListNumbersEveryPackOnAndShowsGroupPercentages()
+	{
+		using Game g = Started();
+		BoardGroupList list = SceneMain.Instance.TheBoardGroupList;
+		Globals.TheOptions.DidRate = Globals.TheOptions.KulKar = Globals.TheOptions.KulKar2 = true;
+		list.ForceSetup();
+		List<BoardData> all = list.ListAllBoardDataItems;
+		Assert.Equal(910, all.Count);
+		Assert.Equal(Enumerable.Range(1, 910), all.Select(d => d.BoardNumber));
+		Assert.Equal(910, all.Select(d => d.BoardFile).Distinct().Count());
+		Assert.Equal("standard/001 standard/050 premium/premium-001 rate/rate-001 premium/premium-051 premium/premium-250 premium2/premium2-001 new/new-001 new/new-400",
+			string.Join(" ", new int[] { 1, 50, 51, 101, 111, 310, 311, 511, 910 }.Select(n => all[n - 1].BoardFile)));
+		Assert.Equal("101 111 311", list.rateBoardNum + " " + list.pack1BoardNum + " " + list.pack2BoardNum);
+		Assert.Equal(110, list.FindBoardData("premium/premium-051"));
+		Assert.Equal(-1, list.FindBoardData("premium/premium-251"));
+		// stars: one in 1-100 (shown as 1%), all in 101-200, half in 201-300, none in 901-910
+		all[0].CompletedStars[0] = true;
+		all.GetRange(100, 100).ForEach(d => d.CompletedStars = new bool[] { true, true, true });
+		all.GetRange(200, 50).ForEach(d => d.CompletedStars = new bool[] { true, true, true });
+		OpenList(g);
+		string shown = Shown(g, "PanelRightBoardsGroups/ListParent") + "|";
+		string boards = Text("boards");
+		Assert.Contains("Item-001 [button]|LabelDescription \"" + boards + " 1-100\"|LabelProgress \"1%\"|", shown);
+		Assert.Contains("Item-002 [button]|SpriteBackground <sprite #ffffff1a>|LabelDescription \"" + boards + " 101-200\"|LabelProgress \"^cFF0F100%\"|", shown);
+		Assert.Contains("LabelDescription \"" + boards + " 201-300\"|LabelProgress \"50%\"|", shown);
+		Assert.Contains("Item-010 [button]|SpriteBackground <sprite #ffffff1a>|LabelDescription \"" + boards + " 901-910\"|", shown);
+		Assert.Contains("Item-011 [button]|TextBoardNumber \"" + Text("more boards"), shown);
+		Assert.Equal(string.Empty, g.Run("click PanelRightBoardsGroups/Item-010"));
+		Assert.Contains("Item-009 [button]|TextBoardNumber \"910\"|", Shown(g, "PanelRightBoards") + "|");
+		Assert.Equal(string.Empty, g.Run("click PanelRightBoards/Item-009"));
+		Assert.Equal("new/new-400", B.CurrentBoardData.BoardFile);
+	}
+
+	static int Day(int offset)
+	{
+		DateTime d = DateTime.Now.AddDays(offset);
+		return d.Year * 10000 + d.Month * 100 + d.Day;
+	}
+
+	[Fact]
+	public void DailyBoardStartsAgainOnANewDayAndCountsDaysInARow()
+	{
+		using Game g = Started();
+		BoardGroupList list = SceneMain.Instance.TheBoardGroupList;
+		Assert.Equal(Day(0), Globals.GetTodaysDateAsInt());
+		int today = list.GetTodaysDailyBoard(0);
+		Assert.Equal(BoardGroupList.PATH_DAILY + (today + 1).ToString("000"), list.DailyBoardData.BoardFile);
+		Assert.Equal(today, list.GetTodaysDailyBoard(BoardGroupList.NUM_DAILY));
+		Assert.Equal((today + 1) % BoardGroupList.NUM_DAILY, list.GetTodaysDailyBoard(1));
+		Choose(g, 0);
+		Assert.Same(list.DailyBoardData, B.CurrentBoardData);
+		Play(g);
+		GoalManager goals = Globals.TheGoalManager;
+		Assert.Equal("1 1 " + Day(0), goals.NumCompletedBoards + " " + goals.NumCompletedDailyExclusivesInRow + " " + goals.LastDailyDay);
+		// the same day it stays done; a new day's daily (its result deleted) is unplayed, also after that day's restarts
+		using Game h = g.Restart();
+		Assert.True(SceneMain.Instance.TheBoardGroupList.DailyBoardData.Completed);
+		Globals.TheOptions.LastDailyDay = Day(-1);
+		Globals.TheSavegame.Save();
+		using Game i = h.Restart();
+		Assert.False(SceneMain.Instance.TheBoardGroupList.DailyBoardData.Completed);
+		using Game j = i.Restart();
+		BoardData daily = SceneMain.Instance.TheBoardGroupList.DailyBoardData;
+		Assert.False(daily.Completed);
+		OpenList(j);
+		Assert.Contains("TextBoardNumber \"" + Text("daily board") + "\"|SpriteBoard <daily>|SpriteStar <stars-0>|", Shown(j, "PanelRightBoardsGroups/Item-000") + "|");
+		// days in a row: the day after the last one adds to the streak (3 reaches goal 4), the same day changes nothing,
+		// a day left out starts again, and other boards do not count
+		goals = Globals.TheGoalManager;
+		goals.LastDailyDay = Day(-1);
+		goals.NumCompletedDailyExclusivesInRow = 2;
+		goals.BoardCompleted(daily);
+		Assert.Equal(3, goals.NumCompletedDailyExclusivesInRow);
+		Assert.True(goals.ListGoals[3].Obtained && !goals.ListGoals[4].Obtained);
+		goals.BoardCompleted(daily);
+		Assert.Equal(3, goals.NumCompletedDailyExclusivesInRow);
+		goals.LastDailyDay = Day(-2);
+		goals.BoardCompleted(SceneMain.Instance.TheBoardGroupList.ListAllBoardDataItems[0]);
+		Assert.Equal(3, goals.NumCompletedDailyExclusivesInRow);
+		goals.BoardCompleted(daily);
+		Assert.Equal("1 " + Day(0), goals.NumCompletedDailyExclusivesInRow + " " + goals.LastDailyDay);
+	}
+
+	[Fact]
+	public void StarsCountKeepsItsSumThroughItsHistoryAndASave()
+	{
+		foreach (int start in new int[] { 0, 1, 7 })
+		{
+			Options o = new Options();
+			o.StarsCount = start;
+			Assert.Equal(start, o.StarsCount);
+			int expected = start;
+			// more changes than the history holds, up and down
+			for (int i = 1; i <= 30; i++)
+			{
+				expected += i % 4 == 0 ? -i : i;
+				o.StarsCount = expected;
+				Assert.Equal(expected, o.StarsCount);
+			}
+		}
+		using Game g = Started();
+		Globals.TheOptions.StarsCount += 40;
+		int stars = Globals.TheOptions.StarsCount;
+		using Game h = g.Restart();
+		Assert.Equal(stars, Globals.TheOptions.StarsCount);
+		h.Run("wait 1");
+		Assert.Contains("LabelStars \"" + stars + "\"", h.Show("Stars"));
 	}
 }

@@ -267,13 +267,11 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
-	public void FpsLabelAveragesTheFrameRate()
+	public void FpsLabelShowsTheFrameRate()
 	{
 		using Game g = new Game(P.PC);
 		Do(g, "wait 1");
-		FpsLabel fps = (FpsLabel)UnityEngine.Object.FindObjectOfType(typeof(FpsLabel));
-		Assert.Equal(30f.ToString("f1"), fps.sFPS);
-		Assert.Equal(30f, fps.theFrameRate, 2);
+		Assert.Contains("TextFps \"" + 30f.ToString("f1") + "\"", g.Show("FpsLabel"));
 	}
 
 	[Fact]

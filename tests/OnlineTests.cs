@@ -107,6 +107,13 @@ public class OnlineTests : IDisposable
 		return done();
 	}
 
+	// runs the command lines; each must be taken without a word
+	static void Do(Game g, params string[] lines)
+	{
+		foreach (string line in lines)
+			Assert.Equal(string.Empty, g.Run(line));
+	}
+
 	static void Settle(float seconds)
 	{
 		Until(() => false, seconds);
@@ -121,9 +128,9 @@ public class OnlineTests : IDisposable
 			var pair = free.GroupBy(m => m[2].Value).FirstOrDefault(p => p.Count() > 1);
 			if (pair == null)
 				break;
-			g.Run("click " + pair.First()[1].Value, "click " + pair.Last()[1].Value);
+			Do(g, "click " + pair.First()[1].Value, "click " + pair.Last()[1].Value);
 		}
-		g.Run("wait 3");
+		Do(g, "wait 3");
 	}
 
 	static string Xor(string s)
@@ -171,22 +178,22 @@ public class OnlineTests : IDisposable
 			Assert.Equal(1, OnlineOptions.showrating);
 			Assert.Equal(0, PlayerPrefs.GetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE));
 			// the first line is a header, even when it looks like a section
-			g.Run("send NorvitiaNetwork ProcessTextFile [options]\nshowrating=0");
+			Do(g, "send NorvitiaNetwork ProcessTextFile [options]\nshowrating=0");
 			Assert.Equal(1, OnlineOptions.showrating);
 			// windows line ends; a section runs to the next [key]
-			g.Run("send NorvitiaNetwork ProcessTextFile feed\r\n[options]\r\nshowrating=2\r\ntypead4=1\r\n[end]");
+			Do(g, "send NorvitiaNetwork ProcessTextFile feed\r\n[options]\r\nshowrating=2\r\ntypead4=1\r\n[end]");
 			Assert.Equal(2, OnlineOptions.showrating);
 			Assert.Equal(1, OnlineOptions.typead4);
 			// the ads need ADSCHECK_COUNT visits and ASKRATE_COUNT completed boards
 			PlayerPrefs.SetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE, NorvitiaNetwork.ADSCHECK_COUNT - 2);
-			g.Run("send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
-			g.Run("send NorvitiaNetwork ProcessTextFile feed" + banner);
-			g.Run("send NorvitiaNetwork ProcessTextFileCode completedboards=" + (NorvitiaNetwork.ASKRATE_COUNT - 1));
-			g.Run("send NorvitiaNetwork ProcessTextFile feed" + banner);
+			Do(g, "send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
+			Do(g, "send NorvitiaNetwork ProcessTextFile feed" + banner);
+			Do(g, "send NorvitiaNetwork ProcessTextFileCode completedboards=" + (NorvitiaNetwork.ASKRATE_COUNT - 1));
+			Do(g, "send NorvitiaNetwork ProcessTextFile feed" + banner);
 			Settle(2);
 			Assert.DoesNotContain("/b.png", Asked());
-			g.Run("send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
-			g.Run("send NorvitiaNetwork ProcessTextFile feed" + banner);
+			Do(g, "send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
+			Do(g, "send NorvitiaNetwork ProcessTextFile feed" + banner);
 			Assert.True(Until(() => SceneMain.Instance.TheNorvitiaAdBanner.IsReady));
 			Assert.Equal(NorvitiaNetwork.ADSCHECK_COUNT + 1, PlayerPrefs.GetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE));
 		}
@@ -204,24 +211,24 @@ public class OnlineTests : IDisposable
 			Assert.Equal(0, Globals.TheOptions.StarsCount);
 			Assert.DoesNotContain("Updated!", g.Show());
 			// a line is key=value; only true unlocks; a bad number keeps the count
-			g.Run("send NorvitiaNetwork ProcessTextFileCode kulkar=false\nkulkar2=TRUE\nstars=many\ncompletedboards=12\nkulkar");
+			Do(g, "send NorvitiaNetwork ProcessTextFileCode kulkar=false\nkulkar2=TRUE\nstars=many\ncompletedboards=12\nkulkar");
 			Assert.False(Globals.TheOptions.KulKar);
 			Assert.True(Globals.TheOptions.KulKar2);
 			Assert.Equal(0, Globals.TheOptions.StarsCount);
 			Assert.Equal(12, Globals.TheGoalManager.NumCompletedBoards);
 			Assert.True(Until(() => g.Show("PanelMessageBox").Contains("\"Updated!\"")));
-			g.Run("click PanelMessageBox/ButtonOK", "wait 1");
+			Do(g, "click PanelMessageBox/ButtonOK", "wait 1");
 			// nothing known: no message
-			g.Run("send NorvitiaNetwork ProcessTextFileCode kulkar=no\nhello=1", "wait 1");
+			Do(g, "send NorvitiaNetwork ProcessTextFileCode kulkar=no\nhello=1", "wait 1");
 			Assert.DoesNotContain("Updated!", g.Show());
 			// an HTTP error is ignored (the full game asks for its own file)
 			Serve("mahjongsolitaireepic/android_full_code.txt", "stars=99", 500);
-			g.Run("send NorvitiaNetwork CheckCode");
+			Do(g, "send NorvitiaNetwork CheckCode");
 			Assert.True(Until(() => Asked().Contains("/mahjongsolitaireepic/android_full_code.txt")));
 			Settle(2);
 			Assert.Equal(0, Globals.TheOptions.StarsCount);
 			Serve("mahjongsolitaireepic/android_full_code.txt", "stars=99");
-			g.Run("send NorvitiaNetwork CheckCode");
+			Do(g, "send NorvitiaNetwork CheckCode");
 			Assert.True(Until(() => Globals.TheOptions.StarsCount == 99));
 		}
 	}
@@ -239,10 +246,10 @@ public class OnlineTests : IDisposable
 		{
 			// a regular player: the sixth visit, nine completed boards
 			PlayerPrefs.SetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE, NorvitiaNetwork.ADSCHECK_COUNT - 1);
-			g.Run("send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
+			Do(g, "send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
 			Assert.True(Until(() => g.Show("PanelNorvitiaAdInterstitial").Contains("\"Try Epic Mahjong 2!\"") && g.Show("AdBanner").Contains("texture banner.png")));
 			Assert.Contains("texture promo.png", g.Show("PanelNorvitiaAdInterstitial"));
-			g.Run("click PanelNorvitiaAdInterstitial/ButtonYes", "click ButtonClickedAd");
+			Do(g, "click PanelNorvitiaAdInterstitial/ButtonYes", "click ButtonClickedAd");
 			Assert.Equal(string.Empty, g.Show("PanelNorvitiaAdInterstitial"));
 			Assert.Contains("OpenURL: http://promo.example/game2", console.ToString());
 			Assert.Contains("OpenURL: http://promo.example/banner", console.ToString());
@@ -257,7 +264,7 @@ public class OnlineTests : IDisposable
 		Serve("late.png", Png, 200, 1500);
 		using (Game g = new Game(Platform.GooglePlay))
 		{
-			g.Run("wait 1");
+			Do(g, "wait 1");
 			NorvitiaAdInterstitial ad = SceneMain.Instance.TheNorvitiaAdInterstitial;
 			NorvitiaAdBanner banner = SceneMain.Instance.TheNorvitiaAdBanner;
 			string link = "\nhttp://promo.example/";
@@ -273,21 +280,20 @@ public class OnlineTests : IDisposable
 			Assert.True(Until(() => ad.IsActive));
 			Assert.Equal("Hi\nthere", ad.LabelMessage.text);
 			Assert.Equal(new[] { "/en.png" }, Asked().Where(p => p.EndsWith(".png")));
-			g.Run("click ButtonMaybeLater");
-			Console.Error.WriteLine("DBG7 " + ad.gameObject.activeInHierarchy + ad.gameObject.name);
+			Do(g, "click ButtonMaybeLater");
 			Assert.False(ad.IsActive);
 			// cached now: shows at once; No retires it
 			ad.ProcessTextFile(p1);
 			Assert.True(ad.IsActive);
-			g.Run("click ButtonNo");
+			Do(g, "click ButtonNo");
 			ad.ProcessTextFile(p1);
 			Assert.False(ad.IsActive);
 			Assert.Single(Asked(), "/en.png");
 			// "none" is no message
 			ad.ProcessTextFile("p2" + link + "2\n" + url + "img.png\nNone");
-			Until(() => ad.IsActive); Console.Error.WriteLine("DBG8 " + ad.IsActive + ad.IsReady + string.Join(",", Asked()) + Time.time + g.Show());
+			Assert.True(Until(() => ad.IsActive));
 			Assert.Equal(string.Empty, ad.LabelMessage.text);
-			g.Run("click ButtonNo");
+			Do(g, "click ButtonNo");
 			// an image later than TIME_MAX seconds is kept but not shown
 			ad.ProcessTextFile("p3" + link + "3\n" + url + "late.png\nLate");
 			Commands.Frames(NorvitiaAdInterstitial.TIME_MAX + 1, false);
@@ -298,7 +304,7 @@ public class OnlineTests : IDisposable
 			banner.ProcessTextFile("b1" + link + "b\n" + url + "b.png\nenglish=" + url + "BEN.png");
 			Assert.True(Until(() => banner.IsReady));
 			Assert.Contains("/ben.png", Asked());
-			g.Run("click ButtonClickedAd");
+			Do(g, "click ButtonClickedAd");
 			Assert.Contains("OpenURL: http://promo.example/b", console.ToString());
 			Assert.False(banner.IsReady);
 			banner.ProcessTextFile("b1" + link + "b\n" + url + "b.png");
@@ -309,7 +315,7 @@ public class OnlineTests : IDisposable
 			banner.ProcessTextFile("p4" + link + "4\n" + url + "img.png");
 			ad.ProcessTextFile("p4" + link + "4\n" + url + "img.png\nBoth");
 			Assert.True(banner.IsReady && ad.IsActive);
-			g.Run("click ButtonYes");
+			Do(g, "click ButtonYes");
 			Assert.False(banner.IsReady);
 			Assert.Contains("OpenURL: http://promo.example/4", console.ToString());
 		}
@@ -439,6 +445,8 @@ public class OnlineTests : IDisposable
 		internal static void Init()
 		{
 			HttpClient.DefaultProxy = new CrashProxy();
+			// the tests sleep on a pool thread while downloads need others: no waiting for the pool to grow
+			ThreadPool.SetMinThreads(16, 16);
 		}
 	}
 
@@ -450,7 +458,7 @@ public class OnlineTests : IDisposable
 		using (Game g = new Game())
 		{
 			Play(g);
-			g.Run("quit");
+			Do(g, "quit");
 			string text = File.ReadAllText(SaveFile("game.dat"), Encoding.Unicode);
 			Assert.DoesNotContain("StarsCount", text);
 			Assert.Contains("{\"ID\":\"s.o.StarsCount\",\"Value\":3}", Xor(text));
@@ -465,7 +473,7 @@ public class OnlineTests : IDisposable
 		using (Game g = new Game(Platform.CasualPortal))
 		{
 			Play(g);
-			g.Run("click ButtonMenu", "click ButtonPlayers", "click ButtonNew", "type Bob", "click ButtonConfirm", "click PanelProfiles/ButtonOK");
+			Do(g, "click ButtonMenu", "click ButtonPlayers", "click ButtonNew", "type Bob", "click ButtonConfirm", "click PanelProfiles/ButtonOK");
 			Assert.Equal(0, Globals.TheOptions.StarsCount);
 			using (Game g2 = g.Restart())
 			{
@@ -473,7 +481,7 @@ public class OnlineTests : IDisposable
 				Assert.Equal("Bob", File.ReadAllText(SaveFile("name1.dat"), Encoding.Unicode));
 				Assert.Contains("LabelStars \"0\"", g2.Show());
 				Assert.Contains("\"s.o.StarsCount\",\"Value\":3}", Xor(File.ReadAllText(SaveFile("player0.dat"), Encoding.Unicode)));
-				g2.Run("click ButtonPlayers", "click RadioPlayer1", "click PanelProfiles/ButtonOK");
+				Do(g2, "click ButtonPlayers", "click RadioPlayer1", "click PanelProfiles/ButtonOK");
 				Assert.Equal(3, Globals.TheOptions.StarsCount);
 			}
 		}
@@ -485,7 +493,7 @@ public class OnlineTests : IDisposable
 		using (Game g = new Game(Platform.MacAppStore))
 		{
 			Play(g);
-			g.Run("quit");
+			Do(g, "quit");
 			Assert.False(File.Exists(SaveFile("game.dat")));
 			string save = PlayerPrefs.GetString(Savegame.SAVE_KEY);
 			Assert.Contains("\"s.o.StarsCount\",\"Value\":3}", Xor(save));
@@ -507,7 +515,7 @@ public class OnlineTests : IDisposable
 		{
 			Play(g);
 			Serve(Globals.GetAssetBundleUrl("ScBackground-05"), Png);
-			g.Run("click ButtonMenu", "click ButtonOptions", "click ScBackground-05");
+			Do(g, "click ButtonMenu", "click ButtonOptions", "click ScBackground-05");
 			Assert.True(Until(() => g.Show().Contains("\n  SpriteBackground <ScBackground-05>")));
 			Assert.Contains(Asked(), p => p.StartsWith("/assetbundles/pc/ScBackground-05"));
 			lock (asked)
@@ -526,7 +534,7 @@ public class OnlineTests : IDisposable
 		using (Game g = new Game())
 		{
 			Play(g);
-			g.Run("click ButtonMenu", "click ButtonOptions", "click ScBackground-06");
+			Do(g, "click ButtonMenu", "click ButtonOptions", "click ScBackground-06");
 			Assert.True(Until(() => g.Show("PanelMessageBox").Contains("\"" + Globals.TextManager.GetText("download error") + "\"")));
 			Assert.Contains("\n  SpriteBackground <ScBackground-01>", g.Show());
 			Assert.Equal("ScBackground-01", Globals.TheOptions.Background);
