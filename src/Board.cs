@@ -39,6 +39,8 @@ public class Board : MonoBehaviour
 
 	private Tile SelectedTile;
 	private int Seed;
+	// every shuffle this board has dealt (the board's own ones too), so that no two deal alike
+	private int ShufflesDealt = 0;
 	private int shownSecond = -1;
 
 	//----------
@@ -116,7 +118,7 @@ public class Board : MonoBehaviour
 		StarTime = ListTiles.Count * STAR_SECONDS_PER_TILE;
 		TimePlayed = 0;
 		HintsUsed = 0;
-		ShufflesUsed = 0;
+		ShufflesUsed = ShufflesDealt = 0;
 		return true;
 	}
 
@@ -487,7 +489,7 @@ public class Board : MonoBehaviour
 		{
 			return false;
 		}
-		System.Random rnd = new System.Random(Seed + UndoList.Count * 31 + ShufflesUsed);
+		System.Random rnd = new System.Random(Seed + UndoList.Count * 31 + ShufflesDealt++);
 		List<Tile[]> pairs = DealPairs(onBoard, rnd);
 		if (pairs == null)
 		{
@@ -612,7 +614,7 @@ public class Board : MonoBehaviour
 		}
 		TimePlayed = save.GetFloat("s.c.Time", 0, checkIcloud, false);
 		HintsUsed = save.GetInt("s.c.Hints", 0, checkIcloud, false, false);
-		ShufflesUsed = save.GetInt("s.c.Shuffles", 0, checkIcloud, false, false);
+		ShufflesUsed = ShufflesDealt = save.GetInt("s.c.Shuffles", 0, checkIcloud, false, false);
 		StartPlaying();
 	}
 

@@ -276,15 +276,17 @@ public class BoardTests : IDisposable
 		Assert.Contains("StarCompleted1 <sprite>|StarCompleted2 <sprite>|StarCompleted3 <sprite>|LabelTime \"" + Text("no hint") + "\\n03:00\"|"
 			+ "LabelLastStar \"" + Text("no hint") + "\\n" + Text("shuffle") + "\"|TextTime \"" + time36 + "\"", Shown(g, "Finished"));
 		Assert.True(data.Completed && data.CompletedTime == time && data.GetNumCompletedStars() == 3);
-		// the first finished board reaches the first goal, which pays its stars as it shows
+		// the first finished board reaches the first goal (and the first with all stars): each pays its stars as it shows
 		Assert.Contains("\"" + Text("goal reached") + "\\n" + Globals.TheGoalManager.ListGoals[0].GetText() + "\"", g.Show("PanelPopupMessage"));
 		Assert.Equal(stars + 3 + 5, Globals.TheOptions.StarsCount);
+		g.Run("wait 5");
+		Assert.Equal(stars + 3 + 5 + 5, Globals.TheOptions.StarsCount);
 		Assert.Contains("Got Achievement - 1", log.ToString());
 		// no rating asked on a build that is not a rate build
 		Assert.Equal(0, Globals.TheOptions.RateAskCount);
 		// kept over a restart
 		using Game h = g.Restart();
-		Assert.Equal(stars + 8, Globals.TheOptions.StarsCount);
+		Assert.Equal(stars + 13, Globals.TheOptions.StarsCount);
 		data = SceneMain.Instance.TheBoardGroupList.ListAllBoardDataItems[0];
 		Assert.True(data.Completed && data.CompletedTime == time && data.GetNumCompletedStars() == 3);
 		Assert.True(Globals.TheGoalManager.ListGoals[0].Obtained);
@@ -397,7 +399,7 @@ public class BoardTests : IDisposable
 			p.StandardInput.Write("show Board\nquit\n");
 			p.StandardInput.Close();
 			string shown = p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
+			Assert.True(p.WaitForExit(30000));
 			Assert.Equal(deal, string.Join(",", Regex.Matches(shown, "<tile-([^ >]+)").Select(m => m.Groups[1].Value)));
 		}
 		B.StartBoard(new BoardData { BoardFile = file + "0" });
