@@ -405,6 +405,7 @@ public class MenuTests : IDisposable
 		Do(g, "click ButtonMenu", "click ButtonUpgrade", "click ButtonRestore");
 		Assert.False(Globals.TheOptions.KulKar);
 		Assert.True(Globals.TheOptions.KulKar2);
+		Assert.Contains(Text("restore complete"), g.Show("PanelMessageBox"));
 		Do(g, "click PanelMessageBox/ButtonOK", "click ButtonUpgrade", "wait 0.5");
 		Assert.Contains("ButtonBuyPack1", g.Show("PanelRightUpgrade"));
 		Assert.DoesNotContain("ButtonBuyPack2", g.Show("PanelRightUpgrade"));
