@@ -105,12 +105,13 @@ public class Commands
 		}
 	}
 
-	// a message as a web page sends one: to the scripts of an active object that have the method
+	// a message as a web page sends one: to the platform's script, the page's partner (e.g. Kongregate's reply to
+	// OnKongregateAPILoaded), on an active object; the game's other scripts take no messages from outside
 	static string Send(GameObject g, string method, string arg)
 	{
-		foreach (MonoBehaviour b in g.GetComponents<MonoBehaviour>())
+		foreach (NorvitiaPlatformMonobehaviour b in g.GetComponents<NorvitiaPlatformMonobehaviour>())
 			for (Type t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public))
 					if (m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1))
 					{
 						if (!g.activeInHierarchy)

@@ -19,7 +19,7 @@ public static class Scenes
 		"StarsBehaviour:PanelLeftGameMenu/Stars Board:Board Tutorial:Tutorial FinishedBehaviour:Board/Finished NorvitiaAdBanner:AdBanner " +
 		"SoundCore:SoundCore MusicPlayer:MusicPlayer FacebookBehaviour:Facebook FpsLabel:FpsLabel";
 	// methods named Button* that code calls but no button sends; fields that start empty
-	const string SKIP = " SceneMain.ButtonHint SceneMain.ButtonRestartBoard GameMenuBehaviour.ButtonCheat MessageBoxBehaviour.ButtonBack Tile.ButtonTile LastActiveButton ";
+	const string SKIP = " SceneMain.ButtonHint SceneMain.ButtonRestartBoard GameMenuBehaviour.ButtonCheat Tile.ButtonTile LastActiveButton ";
 	// field -> the object it shares (when the names alone don't tell)
 	const string ALIASES = " GoPackButtonBuy1=ButtonBuyPack1 GoPackButtonBuy2=ButtonBuyPack2 GoMoreGames=ButtonMoreGames GoDownloadHD=ButtonDownloadHD " +
 		"GoPromoCode=ButtonPromoCode DownloadTexture=SpriteTexture ";

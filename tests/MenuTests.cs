@@ -354,7 +354,7 @@ public class MenuTests : IDisposable
 		Assert.Equal("three", Box.LabelMessage.text);
 		Do(g, "key Return", "wait 0.1");
 		Assert.Equal("three", Box.LabelMessage.text);
-		Do(g, "send PanelMessageBox ButtonBack");
+		Do(g, "click PanelMessageBox/ButtonBack");
 		Assert.Equal("four", Box.LabelMessage.text);
 		Do(g, "key KeypadEnter", "wait 0.1");
 		Assert.Equal(new[] { "one CONFIRM", "two CANCEL abc", "three CANCEL", "four CONFIRM" }, said);

@@ -114,6 +114,13 @@ public class OnlineTests : IDisposable
 			Assert.Equal(string.Empty, g.Run(line));
 	}
 
+	// a downloaded feed or code file handed to NorvitiaNetwork, as its download does, then a second of frames
+	static void Net(Game g, string method, string text)
+	{
+		typeof(NorvitiaNetwork).GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(NorvitiaNetwork.Instance, new object[] { text });
+		Do(g, "wait 1");
+	}
+
 	static void Settle(float seconds)
 	{
 		Until(() => false, seconds);
@@ -178,22 +185,22 @@ public class OnlineTests : IDisposable
 			Assert.Equal(1, OnlineOptions.showrating);
 			Assert.Equal(0, PlayerPrefs.GetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE));
 			// the first line is a header, even when it looks like a section
-			Do(g, "send NorvitiaNetwork ProcessTextFile [options]\nshowrating=0");
+			Net(g, "ProcessTextFile", "[options]\nshowrating=0");
 			Assert.Equal(1, OnlineOptions.showrating);
 			// windows line ends; a section runs to the next [key]
-			Do(g, "send NorvitiaNetwork ProcessTextFile feed\r\n[options]\r\nshowrating=2\r\ntypead4=1\r\n[end]");
+			Net(g, "ProcessTextFile", "feed\r\n[options]\r\nshowrating=2\r\ntypead4=1\r\n[end]");
 			Assert.Equal(2, OnlineOptions.showrating);
 			Assert.Equal(1, OnlineOptions.typead4);
 			// the ads need ADSCHECK_COUNT visits and ASKRATE_COUNT completed boards
 			PlayerPrefs.SetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE, NorvitiaNetwork.ADSCHECK_COUNT - 2);
-			Do(g, "send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
-			Do(g, "send NorvitiaNetwork ProcessTextFile feed" + banner);
-			Do(g, "send NorvitiaNetwork ProcessTextFileCode completedboards=" + (NorvitiaNetwork.ASKRATE_COUNT - 1));
-			Do(g, "send NorvitiaNetwork ProcessTextFile feed" + banner);
+			Net(g, "ProcessTextFileCode", "completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
+			Net(g, "ProcessTextFile", "feed" + banner);
+			Net(g, "ProcessTextFileCode", "completedboards=" + (NorvitiaNetwork.ASKRATE_COUNT - 1));
+			Net(g, "ProcessTextFile", "feed" + banner);
 			Settle(2);
 			Assert.DoesNotContain("/b.png", Asked());
-			Do(g, "send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
-			Do(g, "send NorvitiaNetwork ProcessTextFile feed" + banner);
+			Net(g, "ProcessTextFileCode", "completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
+			Net(g, "ProcessTextFile", "feed" + banner);
 			Assert.True(Until(() => SceneMain.Instance.TheNorvitiaAdBanner.IsReady));
 			Assert.Equal(NorvitiaNetwork.ADSCHECK_COUNT + 1, PlayerPrefs.GetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE));
 		}
@@ -211,7 +218,7 @@ public class OnlineTests : IDisposable
 			Assert.Equal(0, Globals.TheOptions.StarsCount);
 			Assert.DoesNotContain("Updated!", g.Show());
 			// a line is key=value; only true unlocks; a bad number keeps the count
-			Do(g, "send NorvitiaNetwork ProcessTextFileCode kulkar=false\nkulkar2=TRUE\nstars=many\ncompletedboards=12\nkulkar");
+			Net(g, "ProcessTextFileCode", "kulkar=false\nkulkar2=TRUE\nstars=many\ncompletedboards=12\nkulkar");
 			Assert.False(Globals.TheOptions.KulKar);
 			Assert.True(Globals.TheOptions.KulKar2);
 			Assert.Equal(0, Globals.TheOptions.StarsCount);
@@ -219,16 +226,17 @@ public class OnlineTests : IDisposable
 			Assert.True(Until(() => g.Show("PanelMessageBox").Contains("\"Updated!\"")));
 			Do(g, "click PanelMessageBox/ButtonOK", "wait 1");
 			// nothing known: no message
-			Do(g, "send NorvitiaNetwork ProcessTextFileCode kulkar=no\nhello=1", "wait 1");
+			Net(g, "ProcessTextFileCode", "kulkar=no\nhello=1");
+			Do(g, "wait 1");
 			Assert.DoesNotContain("Updated!", g.Show());
 			// an HTTP error is ignored (the full game asks for its own file)
 			Serve("mahjongsolitaireepic/android_full_code.txt", "stars=99", 500);
-			Do(g, "send NorvitiaNetwork CheckCode");
+			NorvitiaNetwork.Instance.CheckCode();
 			Assert.True(Until(() => Asked().Contains("/mahjongsolitaireepic/android_full_code.txt")));
 			Settle(2);
 			Assert.Equal(0, Globals.TheOptions.StarsCount);
 			Serve("mahjongsolitaireepic/android_full_code.txt", "stars=99");
-			Do(g, "send NorvitiaNetwork CheckCode");
+			NorvitiaNetwork.Instance.CheckCode();
 			Assert.True(Until(() => Globals.TheOptions.StarsCount == 99));
 		}
 	}
@@ -246,7 +254,7 @@ public class OnlineTests : IDisposable
 		{
 			// a regular player: the sixth visit, nine completed boards
 			PlayerPrefs.SetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE, NorvitiaNetwork.ADSCHECK_COUNT - 1);
-			Do(g, "send NorvitiaNetwork ProcessTextFileCode completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
+			Net(g, "ProcessTextFileCode", "completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
 			Assert.True(Until(() => g.Show("PanelNorvitiaAdInterstitial").Contains("\"Try Epic Mahjong 2!\"") && g.Show("AdBanner").Contains("texture banner.png")));
 			Assert.Contains("texture promo.png", g.Show("PanelNorvitiaAdInterstitial"));
 			Do(g, "click PanelNorvitiaAdInterstitial/ButtonYes", "click ButtonClickedAd");
