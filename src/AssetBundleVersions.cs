@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public static class AssetBundleVersions
 {
-	public static Dictionary<string, AssetBundleVersionsItem> Items = new Dictionary<string, AssetBundleVersionsItem>();
+	private static readonly Dictionary<string, AssetBundleVersionsItem> Items = new Dictionary<string, AssetBundleVersionsItem>();
 
 	public static AssetBundleVersionsItem GetItem(string key)
 	{

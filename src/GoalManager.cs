@@ -46,7 +46,7 @@ public class GoalManager
 		CheckGoals();
 	}
 
-	public void CheckGoals()
+	private void CheckGoals()
 	{
 		for (int i = 0; i < ListGoals.Count; i++) {
 			Goal goal = ListGoals[i];

@@ -83,10 +83,7 @@ public class SceneMain : MonoBehaviour
 	[HideInInspector]
 	public NorvitiaPanel CurrentExtraBarPanel;
 
-	// The tileset in use; startupLoadTileset stays false until the first one is in (SelectLoadedTileset then
-	// brings back the board)
-	[HideInInspector]
-	public string CurrentTileset = Globals.OPTION_DEFAULT_TILESET;
+	// False until the first tileset is in (SelectLoadedTileset then brings back the board)
 	[HideInInspector]
 	public bool startupLoadTileset = false;
 
@@ -362,7 +359,6 @@ public class SceneMain : MonoBehaviour
 
 	public void LoadTileset(TilesetItem tileset)
 	{
-		CurrentTileset = tileset.Tileset;
 		if (TheBoard.BoardState == Board.BOARD_STATE.PLAYING)
 		{
 			TheBoard.UpdateTilesetStates();

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The panel shown at the start when no board is in play: pick a board or play today's daily board.
+/// The panel shown at the start when no board is in play.
 /// </summary>
 public class StartupBehaviour : NorvitiaPanel
 {
@@ -17,15 +17,5 @@ public class StartupBehaviour : NorvitiaPanel
 		LabelMessage.maxChars = LabelMessage.text.Length;
 		LabelMessage.Commit();
 		Show(0.01f);
-	}
-
-	public void ButtonBoards()
-	{
-		SceneMain.Instance.TheGameMenuBehaviour.ButtonBoards();
-	}
-
-	public void ButtonDaily()
-	{
-		SceneMain.Instance.TheBoardList.SelectedBoard(SceneMain.Instance.TheBoardGroupList.DailyBoardData, false);
 	}
 }

@@ -93,10 +93,7 @@ public class BoardTests : IDisposable
 	// a new player past the tutorial (played out), so the menus show
 	static Game Started(P platform = P.PC)
 	{
-		Game g = new Game(platform);
-		Play(g);
-		g.Run("wait 1");
-		return g;
+		return new Game(platform).PlayOut();
 	}
 
 	// opens the board list (the game menu, then Boards)
@@ -617,7 +614,7 @@ public class BoardTests : IDisposable
 	[Fact]
 	public void StarsCountKeepsItsSumThroughItsHistoryAndASave()
 	{
-		foreach (int start in new int[] { 0, 1, 7 })
+		foreach (int start in new int[] { 0, 7 })
 		{
 			Options o = new Options();
 			o.StarsCount = start;

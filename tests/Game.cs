@@ -2,6 +2,8 @@
 // drives it with the host's commands. The engine and the game's globals are static: tests run one at a time.
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -30,6 +32,24 @@ public class Game : IDisposable
 		foreach (string line in lines)
 			said += Commands.Run(line) + "\n";
 		return said.Trim('\n');
+	}
+
+	/// <summary>
+	/// Plays the board in hand to its end as a player does: two free tiles of one face at a time (free ones show
+	/// without the locked tint), then a second for the finish; on a first start that is the tutorial's board.
+	/// </summary>
+	public Game PlayOut()
+	{
+		for (int n = 0; n < 100; n++)
+		{
+			IGrouping<string, Match> pair = Regex.Matches(Show("Board"), @"(Tile-\d+) <([^ >]+)>").Cast<Match>()
+				.GroupBy(m => m.Groups[2].Value).FirstOrDefault(p => p.Count() > 1);
+			if (pair == null)
+				break;
+			Run("click " + pair.First().Groups[1].Value, "click " + pair.Last().Groups[1].Value);
+		}
+		Run("wait 1");
+		return this;
 	}
 
 	public string Show(string path = "")

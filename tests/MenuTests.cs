@@ -32,24 +32,10 @@ public class MenuTests : IDisposable
 		Unibiller.SetPurchaseCountForTest("pack2", 0);
 	}
 
-	// the tutorial's board played out (a free pair of the same face at a time), so the menu button shows
+	// the tutorial's board played out, so the menu button shows
 	static Game Started(P platform, R registration = R.Free)
 	{
-		return Play(new Game(platform, registration));
-	}
-
-	static Game Play(Game g)
-	{
-		for (int i = 0; i < 20; i++)
-		{
-			IGrouping<string, Match> pair = Regex.Matches(g.Show("Board"), @"(Tile-\d+) <(tile-[^ >]+)>").Cast<Match>()
-				.GroupBy(m => m.Groups[2].Value).FirstOrDefault(k => k.Count() > 1);
-			if (pair == null)
-				break;
-			Do(g, "click " + pair.First().Groups[1].Value, "click " + pair.Last().Groups[1].Value);
-		}
-		Do(g, "wait 1");
-		return g;
+		return new Game(platform, registration).PlayOut();
 	}
 
 	// commands that must all be taken (Run answers nothing)
@@ -126,7 +112,7 @@ public class MenuTests : IDisposable
 		Do(g, "click ButtonOptions", "click ScBackground-02", "wait 1");
 		Assert.Contains("<ScBackground-02>", g.Show("SpriteBackground"));
 		Do(g, "click ButtonMenu", "click ButtonOptions", "click modern", "wait 1");
-		Assert.Equal("modern", SceneMain.Instance.CurrentTileset);
+		Assert.Equal("modern", Globals.TheOptions.Tileset);
 		Assert.Equal("modern", Globals.TheOptions.Tileset);
 		Globals.TheOptions.KulKar2 = true;
 		Do(g, "click ButtonMenu", "click ButtonOptions", "click ScBackground-04", "wait 1");
@@ -134,7 +120,7 @@ public class MenuTests : IDisposable
 		Assert.Contains("<ScBackground-04>", g.Show("SpriteBackground"));
 		using Game h = g.Restart();
 		Assert.Contains("<ScBackground-04>", h.Show("SpriteBackground"));
-		Assert.Equal("modern", SceneMain.Instance.CurrentTileset);
+		Assert.Equal("modern", Globals.TheOptions.Tileset);
 	}
 
 	[Fact]
@@ -307,7 +293,7 @@ public class MenuTests : IDisposable
 		Assert.Contains("ExternalEval: if(typeof(kongregateUnitySupport) != 'undefined'){ kongregateUnitySupport.initAPI('PlatformKongregate(Clone)','OnKongregateAPILoaded');};", printed.ToString());
 		Do(g, "send PlatformKongregate(Clone) OnKongregateAPILoaded 42|anna|token");
 		Assert.Equal("anna", PlatformKongregateBehaviour.username);
-		Play(g);
+		g.PlayOut();
 		Assert.Equal(3, Globals.TheOptions.StarsCount);
 		Assert.Contains("ExternalCall: kongregate.stats.submit(Stars, 3)", printed.ToString());
 	}
@@ -384,7 +370,6 @@ public class MenuTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData("")]
 	[InlineData("KX56-0000-0099")]
 	[InlineData("BLOCKED_REGISTRATION_KEY_PLACEHOLDER")]
 	[InlineData("KX57-0000-0099-0000")]

@@ -126,23 +126,9 @@ public class OnlineTests : IDisposable
 		Until(() => false, seconds);
 	}
 
-	// plays the board in hand to its end: clicks pairs of free tiles (shown without the locked tint)
-	static void Play(Game g)
+	static string Decoded(string s)
 	{
-		for (int n = 0; n < 100; n++)
-		{
-			var free = Regex.Matches(g.Show("Board"), @"(Tile-\d+) <([^ >]+)>").Select(m => m.Groups).ToList();
-			var pair = free.GroupBy(m => m[2].Value).FirstOrDefault(p => p.Count() > 1);
-			if (pair == null)
-				break;
-			Do(g, "click " + pair.First()[1].Value, "click " + pair.Last()[1].Value);
-		}
-		Do(g, "wait 3");
-	}
-
-	static string Xor(string s)
-	{
-		return new string(s.Select(c => (char)(c ^ Savegame.ENCRYPT_KEY)).ToArray());
+		return Norvitia.kEncryption.Decrypt(s, Savegame.ENCRYPT_KEY);
 	}
 
 	static string SaveFile(string name)
@@ -465,11 +451,11 @@ public class OnlineTests : IDisposable
 	{
 		using (Game g = new Game())
 		{
-			Play(g);
+			g.PlayOut().Run("wait 2");
 			Do(g, "quit");
 			string text = File.ReadAllText(SaveFile("game.dat"), Encoding.Unicode);
 			Assert.DoesNotContain("StarsCount", text);
-			Assert.Contains("{\"ID\":\"s.o.StarsCount\",\"Value\":3}", Xor(text));
+			Assert.Contains("{\"ID\":\"s.o.StarsCount\",\"Value\":3}", Decoded(text));
 			using (Game g2 = g.Restart())
 				Assert.Contains("LabelStars \"3\"", g2.Show());
 		}
@@ -480,7 +466,7 @@ public class OnlineTests : IDisposable
 	{
 		using (Game g = new Game(Platform.CasualPortal))
 		{
-			Play(g);
+			g.PlayOut().Run("wait 2");
 			Do(g, "click ButtonMenu", "click ButtonPlayers", "click ButtonNew", "type Bob", "click ButtonConfirm", "click PanelProfiles/ButtonOK");
 			Assert.Equal(0, Globals.TheOptions.StarsCount);
 			using (Game g2 = g.Restart())
@@ -488,7 +474,7 @@ public class OnlineTests : IDisposable
 				Assert.Equal("1", File.ReadAllText(SaveFile("main.dat"), Encoding.Unicode));
 				Assert.Equal("Bob", File.ReadAllText(SaveFile("name1.dat"), Encoding.Unicode));
 				Assert.Contains("LabelStars \"0\"", g2.Show());
-				Assert.Contains("\"s.o.StarsCount\",\"Value\":3}", Xor(File.ReadAllText(SaveFile("player0.dat"), Encoding.Unicode)));
+				Assert.Contains("\"s.o.StarsCount\",\"Value\":3}", Decoded(File.ReadAllText(SaveFile("player0.dat"), Encoding.Unicode)));
 				Do(g2, "click ButtonPlayers", "click RadioPlayer1", "click PanelProfiles/ButtonOK");
 				Assert.Equal(3, Globals.TheOptions.StarsCount);
 			}
@@ -500,14 +486,14 @@ public class OnlineTests : IDisposable
 	{
 		using (Game g = new Game(Platform.MacAppStore))
 		{
-			Play(g);
+			g.PlayOut().Run("wait 2");
 			Do(g, "quit");
 			Assert.False(File.Exists(SaveFile("game.dat")));
 			string save = PlayerPrefs.GetString(Savegame.SAVE_KEY);
-			Assert.Contains("\"s.o.StarsCount\",\"Value\":3}", Xor(save));
+			Assert.Contains("\"s.o.StarsCount\",\"Value\":3}", Decoded(save));
 			Assert.Equal(save, P31Prefs.getString("c.save"));
 			// another device puts more stars in the cloud: the next start takes the highest
-			string cloud = Xor(Xor(save).Replace("\"s.o.StarsCount\",\"Value\":3}", "\"s.o.StarsCount\",\"Value\":50}"));
+			string cloud = Norvitia.kEncryption.Encrypt(Decoded(save).Replace("\"s.o.StarsCount\",\"Value\":3}", "\"s.o.StarsCount\",\"Value\":50}"), Savegame.ENCRYPT_KEY);
 			File.WriteAllText(Path.Combine(g.Dir, "icloud.json"), System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, string> { { "c.save", cloud } }));
 			using (Game g2 = g.Restart())
 				Assert.True(Until(() => g2.Show().Contains("LabelStars \"50\"")));
@@ -521,7 +507,7 @@ public class OnlineTests : IDisposable
 	{
 		using (Game g = new Game())
 		{
-			Play(g);
+			g.PlayOut().Run("wait 2");
 			Serve(Globals.GetAssetBundleUrl("ScBackground-05"), Png);
 			Do(g, "click ButtonMenu", "click ButtonOptions", "click ScBackground-05");
 			Assert.True(Until(() => g.Show().Contains("\n  SpriteBackground <ScBackground-05>")));
@@ -541,7 +527,7 @@ public class OnlineTests : IDisposable
 	{
 		using (Game g = new Game())
 		{
-			Play(g);
+			g.PlayOut().Run("wait 2");
 			Do(g, "click ButtonMenu", "click ButtonOptions", "click ScBackground-06");
 			Assert.True(Until(() => g.Show("PanelMessageBox").Contains("\"" + Globals.TextManager.GetText("download error") + "\"")));
 			Assert.Contains("\n  SpriteBackground <ScBackground-01>", g.Show());
