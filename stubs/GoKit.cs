@@ -69,8 +69,8 @@ public class AbstractGoTween
 
 public class GoTween : AbstractGoTween
 {
-	public object target;
-	public float duration;
+	private object target;
+	private float duration;
 	private GoTweenConfig config;
 	private Action<AbstractGoTween> onCompleteHandler;
 	private float elapsed;

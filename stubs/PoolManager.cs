@@ -9,32 +9,23 @@ public static class PoolManager
 }
 
 /// <summary>
-/// Registers itself in PoolManager.Pools under poolName (default: its GameObject's name) in Awake.
+/// Registers itself in PoolManager.Pools under its GameObject's name in Awake.
 /// Copies live under the pool's transform until the caller parents them elsewhere.
 /// </summary>
 public class SpawnPool : MonoBehaviour
 {
-	public string poolName = string.Empty;
-	// Prefabs that Spawn(name) finds by name.
-	public List<Transform> prefabs = new List<Transform>();
 	private Dictionary<Transform, Transform> prefabOfCopy = new Dictionary<Transform, Transform>();
 	private List<Transform> despawned = new List<Transform>();
 
 	private void Awake()
 	{
-		if (string.IsNullOrEmpty(poolName)) poolName = gameObject.name;
-		PoolManager.Pools[poolName] = this;
+		PoolManager.Pools[gameObject.name] = this;
 	}
 
 	private void OnDestroy()
 	{
 		SpawnPool pool;
-		if (PoolManager.Pools.TryGetValue(poolName, out pool) && pool == this) PoolManager.Pools.Remove(poolName);
-	}
-
-	public Transform Spawn(string prefabName)
-	{
-		return Spawn(prefabs.Find(p => p.name == prefabName));
+		if (PoolManager.Pools.TryGetValue(gameObject.name, out pool) && pool == this) PoolManager.Pools.Remove(gameObject.name);
 	}
 
 	public Transform Spawn(Transform prefab)

@@ -7,8 +7,7 @@ using UnityEngine;
 public enum UnibillState
 {
 	SUCCESS,
-	SUCCESS_WITH_ERRORS,
-	CRITICAL_ERROR
+	CRITICAL_ERROR = 2
 }
 
 public enum UnibillError

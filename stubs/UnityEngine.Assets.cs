@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextureFormat { ARGB32 = 5, DXT1 = 10 }
+	public enum TextureFormat { DXT1 = 10 }
 
 	public class Texture : Object
 	{
@@ -71,7 +71,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
-		public static Camera main { get { return (Camera)Array.Find(FindObjectsOfType(typeof(Camera)), c => ((Camera)c).tag == "MainCamera"); } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 		// orthographic mapping: screen centre is the camera position, pixelHeight spans 2 * orthographicSize
@@ -91,10 +90,7 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = clip != null; }
 		public void Stop() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
-		/// <summary>Not Unity API: the clip last played with PlayOneShot (sound is recorded, not heard).</summary>
-		public AudioClip lastOneShot;
+		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public static class GUI

@@ -8,16 +8,12 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor = 7, IPhonePlayer, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+	public enum LogType { Error, Assert, Log = 3, Exception }
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor = 7, IPhonePlayer, Android = 11, LinuxPlayer = 13 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
-	public enum SystemLanguage { Chinese = 6, Danish = 8, Dutch, English, Finnish = 13, French, German, Italian = 21, Japanese, Korean, Norwegian = 27, Portuguese = 29, Russian = 30, Spanish = 34, Swedish, Unknown = 42 }
-	public enum KeyCode
-	{
-		None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127, KeypadEnter = 271, UpArrow = 273, DownArrow, RightArrow, LeftArrow, RightControl = 305, LeftControl, RightCommand = 309, LeftCommand
-	}
+	public enum DeviceType { Desktop = 3 }
+	public enum SystemLanguage { Chinese = 6, Danish = 8, Dutch, English, Finnish = 13, French, German, Italian = 21, Japanese, Korean, Norwegian = 27, Portuguese = 29, Russian = 30, Spanish = 34, Swedish }
+	public enum KeyCode { Return = 13, Escape = 27, V = 118, KeypadEnter = 271, RightControl = 305, LeftControl, RightCommand = 309, LeftCommand }
 
 	public class AsyncOperation : YieldInstruction
 	{
@@ -29,7 +25,7 @@ namespace UnityEngine
 	/// <summary>Not Unity API: the host's handle on the player loop.</summary>
 	public static class Engine
 	{
-		internal class Invocation { public MonoBehaviour owner; public string method; public float time, repeat; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float time; }
 		internal static List<GameObject> all = new List<GameObject>();
 		internal static List<Coroutine> routines = new List<Coroutine>();
 		internal static List<Invocation> invokes = new List<Invocation>();
@@ -58,15 +54,13 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Input.NextFrame();
-			ForLive(b => { if (!b.started) { b.started = true; IEnumerator e = Call(b, "Start", null, false) as IEnumerator; if (e != null) Run(b, e, null); } });
+			ForLive(b => { if (!b.started) { b.started = true; IEnumerator e = Call(b, "Start", null, false) as IEnumerator; if (e != null) Run(b, e); } });
 			ForLive(b => { if (b.started) Call(b, "Update", null, false); });
 			foreach (Invocation i in invokes.ToArray())
 			{
 				if (i.time > Time.time || !invokes.Contains(i)) continue;
-				if (!i.owner) { invokes.Remove(i); continue; }
-				if (i.repeat < 0) invokes.Remove(i);
-				else i.time += Math.Max(i.repeat, 0.0001f);
-				Call(i.owner, i.method, null, true);
+				invokes.Remove(i);
+				if (i.owner) Call(i.owner, i.method, null, true);
 			}
 			foreach (Coroutine c in routines.ToArray())
 				if (!c.done && c.owner && c.Ready) c.Step();
@@ -185,17 +179,14 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
-		/// <summary>Sends OnApplicationPause(paused) to every active script (Unity does when the app loses or regains focus).</summary>
-		public static void Pause(bool paused) { ForLive(b => Call(b, "OnApplicationPause", paused, false)); }
-
 		internal static void LogException(Exception e)
 		{
 			Debug.Write(e.GetType().Name + ": " + e.Message, e.StackTrace ?? "", LogType.Exception);
 		}
 
-		internal static Coroutine Run(MonoBehaviour b, IEnumerator e, string method)
+		internal static Coroutine Run(MonoBehaviour b, IEnumerator e)
 		{
-			Coroutine c = new Coroutine { owner = b, routine = e, method = method };
+			Coroutine c = new Coroutine { owner = b, routine = e };
 			routines.Add(c);
 			c.Step();
 			return c;
@@ -352,54 +343,36 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		static System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 		public static float time, deltaTime, timeScale = 1;
 		public static int frameCount;
-		public static float realtimeSinceStartup { get { return (float)watch.Elapsed.TotalSeconds; } }
 	}
 
 	public static class Input
 	{
 		static HashSet<KeyCode> next = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static HashSet<int> nextMouse = new HashSet<int>(), mouseDown = new HashSet<int>(), mouseUp = new HashSet<int>();
 		public static Vector3 mousePosition;
 
 		/// <summary>Host side: GetKeyDown and GetKey are true in the next frame, GetKeyUp the frame after.</summary>
 		public static void PressKey(KeyCode key) { next.Add(key); }
-		/// <summary>Host side: like PressKey for a mouse button, at the given screen position.</summary>
-		public static void PressMouse(int button, Vector3 position)
-		{
-			nextMouse.Add(button);
-			mousePosition = position;
-		}
 		internal static void NextFrame()
 		{
 			up = down;
 			down = next;
 			next = new HashSet<KeyCode>();
-			mouseUp = mouseDown;
-			mouseDown = nextMouse;
-			nextMouse = new HashSet<int>();
 		}
-		internal static void Reset()
-		{
-			next.Clear(); down.Clear(); up.Clear();
-			nextMouse.Clear(); mouseDown.Clear(); mouseUp.Clear();
-		}
+		internal static void Reset() { next.Clear(); down.Clear(); up.Clear(); }
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
-		public static void ResetInputAxes() { down.Clear(); mouseDown.Clear(); }
+		// the host has no mouse: no button is ever pressed
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static void ResetInputAxes() { down.Clear(); }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Write(message + "", Environment.StackTrace, LogType.Log); }
-		public static void LogWarning(object message) { Write(message + "", Environment.StackTrace, LogType.Warning); }
 		public static void LogError(object message) { Write(message + "", Environment.StackTrace, LogType.Error); }
-		public static void LogException(Exception e) { Engine.LogException(e); }
 		internal static void Write(string condition, string stackTrace, LogType type)
 		{
 			Console.Error.WriteLine(type == LogType.Log ? condition : type + ": " + condition);
@@ -426,7 +399,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool runInBackground;
 		public static bool isEditor { get { return false; } }
-		public static bool isWebPlayer { get { return false; } }
 		/// <summary>Settable by the host and tests; PlayerPrefs live in a file under it.</summary>
 		public static string persistentDataPath
 		{
@@ -451,7 +423,6 @@ namespace UnityEngine
 		}
 		/// <summary>Not Unity API: set once Quit was called (the host stops its loop).</summary>
 		public static bool Quitting;
-		public static void LoadLevel(string name) { LoadLevelAsync(name); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			Engine.pendingLevel = name;
@@ -498,21 +469,12 @@ namespace UnityEngine
 			System.IO.File.WriteAllLines(File, l);
 		}
 		static void Set(string key, string v) { values[key] = v; Save(); }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
-		public static void DeleteAll() { values.Clear(); Save(); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string d) { string v; return values.TryGetValue(key, out v) ? v : d; }
 		public static void SetString(string key, string v) { Set(key, v); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int d) { int v; return int.TryParse(GetString(key, null), out v) ? v : d; }
 		public static void SetInt(string key, int v) { Set(key, v.ToString()); }
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
-		public static float GetFloat(string key, float d)
-		{
-			float v;
-			return float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : d;
-		}
-		public static void SetFloat(string key, float v) { Set(key, v.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 	}
 }

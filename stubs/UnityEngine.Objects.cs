@@ -67,8 +67,8 @@ namespace UnityEngine
 	{
 		internal List<Component> comps = new List<Component>();
 		internal bool self = true, keep;
-		public string tag = "Untagged";
-		public int layer;
+		internal string tag = "Untagged";
+		internal int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
@@ -112,20 +112,11 @@ namespace UnityEngine
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component[] GetComponents(Type t) { return comps.FindAll(c => t.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
-		public Component GetComponentInChildren(Type t) { return GetComponentInChildren(t, false); }
-		public Component GetComponentInChildren(Type t, bool includeInactive)
-		{
-			Component[] a = GetComponentsInChildren(t, includeInactive);
-			return a.Length > 0 ? a[0] : null;
-		}
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component[] GetComponentsInChildren(Type t) { return GetComponentsInChildren(t, false); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive)
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<Component> r = new List<Component>();
-			Collect(t, includeInactive, r);
-			return r.ToArray();
+			Collect(typeof(T), includeInactive, r);
+			return r.ConvertAll(c => (T)(object)c).ToArray();
 		}
 		void Collect(Type t, bool all, List<Component> r)
 		{
@@ -134,8 +125,6 @@ namespace UnityEngine
 			foreach (Transform k in transform.kids)
 				k.gameObject.Collect(t, all, r);
 		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
 
 		public static GameObject Find(string path)
 		{
@@ -152,9 +141,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
-		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, object value, SendMessageOptions options) { Engine.Send(new[] { this }, method, value, options); }
 	}
 
@@ -164,17 +150,12 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Component GetComponent(Type t) { return go.GetComponent(t); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public void SendMessage(string method) { go.SendMessage(method); }
-		public void SendMessage(string method, object value) { go.SendMessage(method, value); }
 	}
 
 	public class Behaviour : Component
@@ -198,7 +179,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, live;
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -207,27 +187,13 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return Engine.Run(this, routine, null);
+			return Engine.Run(this, routine);
 		}
-		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
-		public Coroutine StartCoroutine(string method, object value)
-		{
-			IEnumerator e = Engine.Call(this, method, value, true) as IEnumerator;
-			Coroutine c = e == null ? null : StartCoroutine(e);
-			if (c != null) c.method = method;
-			return c;
-		}
-		public void StopCoroutine(string method) { Engine.routines.ForEach(c => c.done |= c.owner == this && c.method == method); }
-		public void StopCoroutine(IEnumerator routine) { Engine.routines.ForEach(c => c.done |= c.owner == this && c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+		// stopping by name stops only coroutines started by name, and StartCoroutine here takes the enumerator
+		public void StopCoroutine(string method) { }
 		public void StopAllCoroutines() { Engine.routines.ForEach(c => c.done |= c.owner == this); }
 
-		public void Invoke(string method, float time) { InvokeRepeating(method, time, -1); }
-		public void InvokeRepeating(string method, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = method, time = Time.time + time, repeat = repeatRate }); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string method) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == method); }
-		public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == this); }
-		public bool IsInvoking(string method) { return Engine.invokes.Exists(i => i.owner == this && i.method == method); }
+		public void Invoke(string method, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = method, time = Time.time + time }); }
 	}
 
 	public class YieldInstruction { }
@@ -242,7 +208,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal object wait;
 		internal float until;
 		internal int frame;
@@ -262,7 +227,7 @@ namespace UnityEngine
 			}
 			object y = routine.Current;
 			frame = Time.frameCount;
-			if (y is IEnumerator) y = Engine.Run(owner, (IEnumerator)y, null);
+			if (y is IEnumerator) y = Engine.Run(owner, (IEnumerator)y);
 			if (y is WaitForSeconds) until = Time.time + ((WaitForSeconds)y).seconds;
 			wait = y;
 		}
@@ -300,7 +265,6 @@ namespace UnityEngine
 			get { return par == null ? lr : par.rotation * lr; }
 			set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return par == null ? ls : Vector3.Scale(par.lossyScale, ls); } }
 		public Matrix4x4 localToWorldMatrix
 		{
@@ -320,9 +284,9 @@ namespace UnityEngine
 		}
 		public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
 
-		public Transform parent { get { return par; } set { SetParent(value, true); } }
-		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays)
+		public Transform parent { get { return par; } set { SetParent(value); } }
+		// the world position, rotation and scale stay
+		void SetParent(Transform p)
 		{
 			if ((object)p == par) return;
 			Vector3 wp = position, ws = lossyScale;
@@ -331,13 +295,10 @@ namespace UnityEngine
 			if (par != null) par.kids.Remove(this);
 			par = p;
 			if (p != null) p.kids.Add(this);
-			if (worldPositionStays)
-			{
-				position = wp;
-				rotation = wr;
-				Vector3 s = p == null ? Vector3.one : p.lossyScale;
-				ls = new Vector3(s.x == 0 ? ws.x : ws.x / s.x, s.y == 0 ? ws.y : ws.y / s.y, s.z == 0 ? ws.z : ws.z / s.z);
-			}
+			position = wp;
+			rotation = wr;
+			Vector3 s = p == null ? Vector3.one : p.lossyScale;
+			ls = new Vector3(s.x == 0 ? ws.x : ws.x / s.x, s.y == 0 ? ws.y : ws.y / s.y, s.z == 0 ? ws.z : ws.z / s.z);
 			Engine.ActiveChanged(go, was);
 		}
 		public Transform root { get { return par == null ? this : par.root; } }

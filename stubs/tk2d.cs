@@ -18,7 +18,7 @@ public class tk2dSpriteCollectionSize
 
 public class tk2dBaseSprite : MonoBehaviour
 {
-	public enum Anchor { LowerLeft, LowerCenter, LowerRight, MiddleLeft, MiddleCenter, MiddleRight, UpperLeft, UpperCenter, UpperRight }
+	public enum Anchor { MiddleCenter = 4 }
 
 	// The name of the sprite shown (host: show).
 	public string CurrentSpriteName = string.Empty;
@@ -93,7 +93,7 @@ public class tk2dTextMesh : MonoBehaviour
 
 public class tk2dCameraResolutionOverride
 {
-	public enum AutoScaleMode { None, FitWidth, FitHeight, FitVisible, StretchToFit, ClosestMultipleOfTwo, PixelPerfect, Fill }
+	public enum AutoScaleMode { None, FitHeight = 2, ClosestMultipleOfTwo = 5 }
 
 	public AutoScaleMode autoScaleMode = AutoScaleMode.None;
 }
@@ -162,8 +162,6 @@ public class tk2dUIItem : MonoBehaviour
 public class tk2dUIToggleControl : MonoBehaviour
 {
 	public tk2dUIItem uiItem;
-	public GameObject sendMessageTarget;
-	public string SendMessageOnToggleMethodName = string.Empty;
 	public event Action<tk2dUIToggleControl> OnToggle;
 	[SerializeField] private bool isOn;
 
@@ -192,8 +190,6 @@ public class tk2dUIToggleControl : MonoBehaviour
 	private void Clicked(tk2dUIItem item)
 	{
 		IsOn = !IsOn;
-		if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnToggleMethodName))
-			sendMessageTarget.SendMessage(SendMessageOnToggleMethodName, this, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
@@ -203,7 +199,6 @@ public class tk2dUIToggleControl : MonoBehaviour
 public class tk2dUIToggleButtonGroup : MonoBehaviour
 {
 	public tk2dUIToggleControl[] toggleBtns = new tk2dUIToggleControl[0];
-	public event Action<tk2dUIToggleButtonGroup> OnChange;
 	[SerializeField] private int selectedIndex = -1;
 
 	public int SelectedIndex
@@ -214,7 +209,6 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour
 			if (value < 0 || value >= toggleBtns.Length || value == selectedIndex) return;
 			selectedIndex = value;
 			for (int i = 0; i < toggleBtns.Length; i++) toggleBtns[i].IsOn = i == value;
-			OnChange?.Invoke(this);
 		}
 	}
 
@@ -259,14 +253,13 @@ public class tk2dUIScrollbar : MonoBehaviour
 }
 
 /// <summary>
-/// Value 0 to 1 places contentContainer at local y = Value * (ContentLength - VisibleAreaLength), and
-/// follows and moves the optional scrollBar. A released swipe keeps sliding and slows down.
+/// Value 0 to 1 places contentContainer at local y = Value * (ContentLength - VisibleAreaLength).
+/// A released swipe keeps sliding and slows down.
 /// </summary>
 public class tk2dUIScrollableArea : MonoBehaviour
 {
 	public static tk2dUIScrollableArea ActiveSwipeList;
 	public GameObject contentContainer;
-	public tk2dUIScrollbar scrollBar;
 	public float ContentLength;
 	public float VisibleAreaLength;
 	public bool isSwipeScrollingInProgress;
@@ -285,7 +278,6 @@ public class tk2dUIScrollableArea : MonoBehaviour
 				Vector3 p = contentContainer.transform.localPosition;
 				contentContainer.transform.localPosition = new Vector3(p.x, this.value * Range(), p.z);
 			}
-			if (scrollBar != null) scrollBar.Value = this.value;
 		}
 	}
 
@@ -297,7 +289,6 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	public void UpdateScrollbarPosition()
 	{
 		value = Range() > 0 && contentContainer != null ? Mathf.Clamp01(contentContainer.transform.localPosition.y / Range()) : 0;
-		if (scrollBar != null) scrollBar.Value = value;
 	}
 
 	public void BackgroundButtonDown()
@@ -309,21 +300,6 @@ public class tk2dUIScrollableArea : MonoBehaviour
 	{
 		sliding = isSwipeScrollingInProgress;
 		isSwipeScrollingInProgress = false;
-	}
-
-	private void OnEnable()
-	{
-		if (scrollBar != null) scrollBar.OnScroll += Scrolled;
-	}
-
-	private void OnDisable()
-	{
-		if (scrollBar != null) scrollBar.OnScroll -= Scrolled;
-	}
-
-	private void Scrolled(tk2dUIScrollbar bar)
-	{
-		Value = bar.Value;
 	}
 
 	private void Update()
