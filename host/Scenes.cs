@@ -25,7 +25,7 @@ public static class Scenes
 		"GoPromoCode=ButtonPromoCode DownloadTexture=SpriteTexture ";
 	// parent:children, to group what is shown and hidden together
 	const string PLACES = "Rate:ButtonRateYes,ButtonRateNo,ButtonRateMaybe,LabelMessageRate TextInput:LabelTextCursor " +
-		"Norvitia:LabelNorvitiaMessage,NorvitiaBuy,NorvitiaRestore ButtonBuyPack1:LabelPack1Button ButtonBuyPack2:LabelPack2Button " +
+		"Norvitia:LabelNorvitiaMessage,NorvitiaBuy,NorvitiaRestore,ButtonCheckOut ButtonBuyPack1:LabelPack1Button ButtonBuyPack2:LabelPack2Button " +
 		"Upgrade:LabelPack1Header,LabelPack1Description,ButtonBuyPack1,LabelPack2Header,LabelPack2Description,ButtonBuyPack2,ButtonRestore " +
 		"PanelWaiting:LabelWaiting,SpriteWaiting Login:ButtonLogin,LabelMessage Friends:ListParent,ScrollableArea,Scrollbar " +
 		"TutorialMessage:SpriteTutorialBackground,LabelTutorialMessage,LabelTutorialMessageShadow " +

@@ -125,7 +125,6 @@ public class Board : MonoBehaviour
 	private void StartPlaying()
 	{
 		BoardState = BOARD_STATE.PLAYING;
-		SceneMain.Instance.TheFinishedBehaviour.gameObject.SetActive(false);
 		LayoutUndoList();
 		UpdateTilesetStates();
 		SetMatchesLeftText();
@@ -141,6 +140,7 @@ public class Board : MonoBehaviour
 		DespawnAll();
 		BoardState = BOARD_STATE.UNSTARTED;
 		CurrentBoardData = null;
+		SceneMain.Instance.TheFinishedBehaviour.gameObject.SetActive(false);
 	}
 
 	private void DespawnAll()
@@ -479,8 +479,8 @@ public class Board : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Deals the faces left over the places left, solvably. auto: the board found no match left (does not
-	/// count as a shuffle used). False when there is nothing to shuffle or no solvable deal.
+	/// Deals the faces left over the places left, solvably where a deal can be. auto: the board found no match
+	/// left (does not count as a shuffle used). False when there is nothing to shuffle.
 	/// </summary>
 	public bool Shuffle(bool auto)
 	{
@@ -493,7 +493,13 @@ public class Board : MonoBehaviour
 		List<Tile[]> pairs = DealPairs(onBoard, rnd);
 		if (pairs == null)
 		{
-			return false;
+			// No deal clears the tiles left (two of them lie on each other): they are paired as they come
+			Mix(onBoard, rnd);
+			pairs = new List<Tile[]>();
+			for (int i = 0; i + 1 < onBoard.Count; i += 2)
+			{
+				pairs.Add(new Tile[] { onBoard[i], onBoard[i + 1] });
+			}
 		}
 		// Equal faces side by side, so each even index starts a pair of one face
 		List<string> faces = onBoard.ConvertAll(t => t.Face);
@@ -553,6 +559,7 @@ public class Board : MonoBehaviour
 		// The finished board stays current (the lists mark it) but its tiles go
 		DespawnAll();
 		BoardState = BOARD_STATE.FINISHED;
+		SetMatchesLeftText();
 
 		if (numNewStars > 0)
 		{

@@ -69,6 +69,8 @@ public class Savegame
 		SceneMain.Instance.TheBoardGroupList.Load(checkIcloud);
 		Globals.TheGoalManager.Load(checkIcloud);
 		OnlineOptions.Load();
+		if (loadBoard)
+			SceneMain.Instance.TheBoard.Load(checkIcloud);
 	}
 	
 	public void LoadMain()

@@ -127,12 +127,13 @@ public class SceneMain : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
+		// The board in play waits for the tileset (OptionsBehaviour.SelectLoadedTileset brings it back)
 		Globals.TheSavegame = new Savegame();
-		Globals.TheSavegame.Load(false);
+		Globals.TheSavegame.Load(false, false);
 		if (Globals.ScheduledCloudLoad)
 		{
 			Globals.ScheduledCloudLoad = false;
-			Globals.TheSavegame.Load(true);
+			Globals.TheSavegame.Load(true, false);
 		}
 
 		Globals.SetGameLanguage();

@@ -69,15 +69,21 @@ namespace Prime31
 /// </summary>
 public static class P31Prefs
 {
-	static string FilePath
+	internal const string STORE = "icloud.json";
+	// what this device last read of the store, kept on the device
+	internal const string SEEN = "icloud-seen.json";
+
+	internal static Dictionary<string, string> Read(string file = STORE)
 	{
-		get { return Path.Combine(Application.persistentDataPath, "icloud.json"); }
+		string path = Path.Combine(Application.persistentDataPath, file);
+		Dictionary<string, string> store = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : null;
+		return store ?? new Dictionary<string, string>();
 	}
 
-	internal static Dictionary<string, string> Read()
+	internal static void Write(string file, Dictionary<string, string> store)
 	{
-		Dictionary<string, string> store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : null;
-		return store ?? new Dictionary<string, string>();
+		Directory.CreateDirectory(Application.persistentDataPath);
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, file), JsonSerializer.Serialize(store));
 	}
 
 	public static string getString(string key)
@@ -90,30 +96,28 @@ public static class P31Prefs
 	{
 		Dictionary<string, string> store = Read();
 		store[key] = value;
-		Directory.CreateDirectory(Application.persistentDataPath);
-		File.WriteAllText(FilePath, JsonSerializer.Serialize(store));
-		iCloudBinding.seen = store;
+		Write(STORE, store);
+		Write(SEEN, store);
 	}
 }
 
 public static class iCloudBinding
 {
-	internal static Dictionary<string, string> seen = null;
-
 	/// <summary>
 	/// Reads the store; keys changed since the last look (by someone else) raise keyValueStoreDidChangeEvent.
 	/// </summary>
 	public static void synchronize()
 	{
 		Dictionary<string, string> store = P31Prefs.Read();
+		Dictionary<string, string> seen = P31Prefs.Read(P31Prefs.SEEN);
 		List<object> changed = new List<object>();
 		foreach (KeyValuePair<string, string> kvp in store)
 		{
 			string old;
-			if (seen == null || !seen.TryGetValue(kvp.Key, out old) || old != kvp.Value)
+			if (!seen.TryGetValue(kvp.Key, out old) || old != kvp.Value)
 				changed.Add(kvp.Key);
 		}
-		seen = store;
+		P31Prefs.Write(P31Prefs.SEEN, store);
 		if (changed.Count > 0 && iCloudManager.keyValueStoreDidChangeEvent != null)
 			iCloudManager.keyValueStoreDidChangeEvent(changed);
 	}

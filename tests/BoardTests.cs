@@ -448,6 +448,14 @@ public class BoardTests : IDisposable
 			Assert.NotNull(Solution());
 			Play(g, 3);
 		}
+		// two tiles left on each other: no deal clears them, and the faces are dealt all the same
+		Tile low = B.ListTiles.First(t => B.ListTiles.Any(u => u.X == t.X && u.Y == t.Y && u.Z == t.Z + 1));
+		Tile high = At(low.X, low.Y, low.Z + 1);
+		B.ListTiles.ForEach(t => t.IsOnBoard = t == low || t == high);
+		low.Face = "f1";
+		high.Face = "f2";
+		Assert.True(B.Shuffle(false));
+		Assert.Equal(low.Face, high.Face);
 	}
 
 	[Fact]
