@@ -202,6 +202,13 @@ public class Commands
 		return c == Color.white ? string.Empty : " #" + c32.r.ToString("x2") + c32.g.ToString("x2") + c32.b.ToString("x2") + (c32.a < 255 ? c32.a.ToString("x2") : string.Empty);
 	}
 
+	// the collection a sprite is drawn from, as "NAME/", unless it is the main scene's own
+	static string Collection(tk2dBaseSprite sprite)
+	{
+		bool other = sprite.Collection && (!SceneMain.Instance || sprite.Collection != SceneMain.Instance.SpriteCollectionMain);
+		return other ? sprite.Collection.name + "/" : string.Empty;
+	}
+
 	static string Describe(GameObject g)
 	{
 		StringBuilder s = new StringBuilder();
@@ -214,7 +221,7 @@ public class Commands
 			if (text != null && text.ShownText.Length > 0 && text.color.a > 0)
 				s.Append(" \"").Append(text.ShownText.Replace("\n", "\\n")).Append('"');
 			else if (sprite != null && sprite.color.a > 0)
-				s.Append(" <").Append(sprite.CurrentSpriteName.Length > 0 ? sprite.CurrentSpriteName : "sprite").Append(Tint(sprite.color)).Append('>');
+				s.Append(" <").Append(Collection(sprite)).Append(sprite.CurrentSpriteName.Length > 0 ? sprite.CurrentSpriteName : "sprite").Append(Tint(sprite.color)).Append('>');
 			else if (c is tk2dUIToggleControl)
 				s.Append(((tk2dUIToggleControl)c).IsOn ? " [x]" : " [ ]");
 			else if (c is tk2dUIItem && g.GetComponent<tk2dUIToggleControl>() == null)

@@ -409,8 +409,8 @@ public class Board : MonoBehaviour
 		Transform item = PoolManager.Pools["PoolMain"].Spawn(PrefabUndoListItem);
 		item.parent = TransformUndoList;
 		tk2dBaseSprite[] sprites = item.GetComponentsInChildren<tk2dBaseSprite>(true);
-		sprites[0].SetSprite("tile-" + a.Face);
-		sprites[1].SetSprite("tile-" + b.Face);
+		sprites[0].SetSprite(SceneMain.Instance.SpriteCollectionTileset, "tile-" + a.Face);
+		sprites[1].SetSprite(SceneMain.Instance.SpriteCollectionTileset, "tile-" + b.Face);
 		UndoList.Add(new UndoMatch() { TileA = a, TileB = b, TransformUndoListItem = item, TimeMatched = Time.time });
 	}
 

@@ -83,6 +83,10 @@ public class SceneMain : MonoBehaviour
 	[HideInInspector]
 	public NorvitiaPanel CurrentExtraBarPanel;
 
+	// The chosen tileset's sprite collection, which the tiles are drawn from
+	[HideInInspector]
+	public tk2dSpriteCollectionData SpriteCollectionTileset;
+
 	// False until the first tileset is in (SelectLoadedTileset then brings back the board)
 	[HideInInspector]
 	public bool startupLoadTileset = false;
@@ -360,20 +364,30 @@ public class SceneMain : MonoBehaviour
 
 	public void LoadTileset(TilesetItem tileset)
 	{
+		if (tileset.IsAssetBundle)
+		{
+			SpriteCollectionTileset = LoadingAssetBundleTileset.assetBundle.Load(tileset.TilesetScName, typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
+		}
+		else
+		{
+			SpriteCollectionTileset = Resources.Load(tileset.TilesetScName, typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
+		}
 		if (TheBoard.BoardState == Board.BOARD_STATE.PLAYING)
 		{
 			TheBoard.UpdateTilesetStates();
 		}
 	}
 
+	// The built-in backgrounds are in the main collection; a downloaded one is its bundle's collection
 	public void LoadBackgroundFromResource(string background)
 	{
-		SpriteBackground.SetSprite(background);
+		SpriteBackground.SetSprite(SpriteCollectionMain, background);
 	}
 
 	public void LoadBackgroundFromAssetBundle()
 	{
-		SpriteBackground.SetSprite(LoadingAssetBundleBackgroundItem.Background);
+		string background = LoadingAssetBundleBackgroundItem.Background;
+		SpriteBackground.SetSprite(LoadingAssetBundleBackground.assetBundle.Load(background, typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData, background);
 	}
 
 	public void ResizedWindow()

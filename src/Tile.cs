@@ -39,7 +39,7 @@ public class Tile : MonoBehaviour
 
 	public void UpdateSprite(bool darken)
 	{
-		sprite.SetSprite("tile-" + Face + (IsSelected ? "-selected" : (IsHint ? "-hint" : string.Empty)));
+		sprite.SetSprite(SceneMain.Instance.SpriteCollectionTileset, "tile-" + Face + (IsSelected ? "-selected" : (IsHint ? "-hint" : string.Empty)));
 		sprite.color = darken ? COLOR_LOCKED : Color.white;
 	}
 

@@ -125,8 +125,13 @@ namespace UnityEngine
 			if (type.IsAssignableFrom(typeof(TextAsset)) && File.Exists(f))
 				return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(f) };
 			if (type == typeof(Object) || type == typeof(TextAsset) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) return null;
+			return Placeholder(Path.GetFileName(path), type);
+		}
+		// art is not shipped: an asset is a blank placeholder of its type that carries its name
+		internal static Object Placeholder(string name, Type type)
+		{
 			Object o = (Object)Activator.CreateInstance(type, true);
-			o.name = Path.GetFileName(path);
+			o.name = name;
 			return o;
 		}
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
@@ -135,6 +140,7 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		public byte[] bytes;
+		public Object Load(string name, Type type) { return Resources.Placeholder(name, type); }
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 	}
 

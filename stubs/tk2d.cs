@@ -8,7 +8,8 @@ public static class tk2dSystem
 	public static string CurrentPlatform = string.Empty;
 }
 
-public class tk2dSpriteCollectionData : MonoBehaviour
+// A sprite collection: a blank placeholder that carries its name (art is not shipped).
+public class tk2dSpriteCollectionData : UnityEngine.Object
 {
 }
 
@@ -20,8 +21,9 @@ public class tk2dBaseSprite : MonoBehaviour
 {
 	public enum Anchor { MiddleCenter = 4 }
 
-	// The name of the sprite shown (host: show).
+	// The name of the sprite shown and the collection it is drawn from (host: show).
 	public string CurrentSpriteName = string.Empty;
+	public tk2dSpriteCollectionData Collection;
 	[SerializeField] private Color _color = Color.white;
 
 	public Color color
@@ -37,6 +39,7 @@ public class tk2dBaseSprite : MonoBehaviour
 
 	public void SetSprite(tk2dSpriteCollectionData collection, string name)
 	{
+		Collection = collection;
 		CurrentSpriteName = name;
 	}
 }

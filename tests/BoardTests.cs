@@ -184,12 +184,12 @@ public class BoardTests : IDisposable
 		Assert.Equal(36, Left().Count);
 		// locked tiles are darkened and do not select; a free one does, and a second click lets it go
 		Tile under = At(4, 2, 0), closed = At(2, 0, 0), corner = At(0, 0, 0);
-		Assert.Contains(under.name + " <tile-" + under.Face + " #999999>", Shown(g, "Board"));
+		Assert.Contains(under.name + " <ScTileset-classic/tile-" + under.Face + " #999999>", Shown(g, "Board"));
 		Click(g, under);
 		Click(g, closed);
 		Assert.DoesNotContain("-selected", g.Show("Board"));
 		Click(g, corner);
-		Assert.Contains(corner.name + " <tile-" + corner.Face + "-selected>", Shown(g, "Board"));
+		Assert.Contains(corner.name + " <ScTileset-classic/tile-" + corner.Face + "-selected>", Shown(g, "Board"));
 		Click(g, corner);
 		Assert.DoesNotContain("-selected", g.Show("Board"));
 		Tile[] pair = Solution()[0];
@@ -227,8 +227,8 @@ public class BoardTests : IDisposable
 		Play(g, 2);
 		Assert.Equal(string.Empty, g.Run("click ButtonPuzzleMenu"));
 		string undo = Shown(g, "UndoList");
-		Assert.Contains("Undo-001|TileA <tile-" + path[1][0].Face + ">|TileB <tile-" + path[1][1].Face + ">", undo);
-		Assert.Contains("Undo-000|TileA <tile-" + path[0][0].Face + ">", undo);
+		Assert.Contains("Undo-001|TileA <ScTileset-classic/tile-" + path[1][0].Face + ">|TileB <ScTileset-classic/tile-" + path[1][1].Face + ">", undo);
+		Assert.Contains("Undo-000|TileA <ScTileset-classic/tile-" + path[0][0].Face + ">", undo);
 		Assert.Equal(string.Empty, g.Run("click ButtonUndo"));
 		Assert.True(path[1][0].IsOnBoard && path[1][1].IsOnBoard);
 		Assert.Equal(34, Left().Count);
@@ -397,7 +397,7 @@ public class BoardTests : IDisposable
 			p.StandardInput.Close();
 			string shown = p.StandardOutput.ReadToEnd();
 			Assert.True(p.WaitForExit(30000));
-			Assert.Equal(deal, string.Join(",", Regex.Matches(shown, "<tile-([^ >]+)").Select(m => m.Groups[1].Value)));
+			Assert.Equal(deal, string.Join(",", Regex.Matches(shown, "/tile-([^ >]+)").Select(m => m.Groups[1].Value)));
 		}
 		B.StartBoard(new BoardData { BoardFile = file + "0" });
 		Assert.NotEqual(deal, Faces(B.ListTiles));

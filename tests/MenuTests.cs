@@ -111,9 +111,13 @@ public class MenuTests : IDisposable
 		Assert.Equal(NorvitiaPanel.PANEL_STATE.SHOWING, SceneMain.Instance.TheUpgradeBehaviour.PanelState);
 		Do(g, "click ButtonOptions", "click ScBackground-02", "wait 1");
 		Assert.Contains("<ScBackground-02>", g.Show("SpriteBackground"));
+		Do(g, "click ButtonMenu", "click ButtonBoards", "click PanelRightBoardsGroups/Item-001", "click PanelRightBoards/Item-000");
 		Do(g, "click ButtonMenu", "click ButtonOptions", "click modern", "wait 1");
 		Assert.Equal("modern", Globals.TheOptions.Tileset);
-		Assert.Equal("modern", Globals.TheOptions.Tileset);
+		Assert.Matches("^Tile-000 <ScTileset-modern/tile-", g.Show("Board/Tile-000"));
+		Do(g, "click ButtonMenu", "click ButtonOptions", "click classic", "wait 1");
+		Assert.Matches("^Tile-000 <ScTileset-classic/tile-", g.Show("Board/Tile-000"));
+		Do(g, "click ButtonMenu", "click ButtonOptions", "click modern", "wait 1");
 		Globals.TheOptions.KulKar2 = true;
 		Do(g, "click ButtonMenu", "click ButtonOptions", "click ScBackground-04", "wait 1");
 		Assert.False(Box.IsActive);

@@ -510,13 +510,13 @@ public class OnlineTests : IDisposable
 			g.PlayOut().Run("wait 2");
 			Serve(Globals.GetAssetBundleUrl("ScBackground-05"), Png);
 			Do(g, "click ButtonMenu", "click ButtonOptions", "click ScBackground-05");
-			Assert.True(Until(() => g.Show().Contains("\n  SpriteBackground <ScBackground-05>")));
+			Assert.True(Until(() => g.Show().Contains("\n  SpriteBackground <ScBackground-05/ScBackground-05>")));
 			Assert.Contains(Asked(), p => p.StartsWith("/assetbundles/pc/ScBackground-05"));
 			lock (asked)
 				asked.Clear();
 			using (Game g2 = g.Restart())
 			{
-				Assert.True(Until(() => g2.Show().Contains("\n  SpriteBackground <ScBackground-05>")));
+				Assert.True(Until(() => g2.Show().Contains("\n  SpriteBackground <ScBackground-05/ScBackground-05>")));
 				Assert.Empty(Asked());
 			}
 		}
