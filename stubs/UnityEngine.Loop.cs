@@ -179,9 +179,14 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
+		// the trace holds the frames of the code that threw, as the engine's does: the runtime's reflection frames
+		// are left out, since they differ between the first call of a method and the later ones
 		internal static void LogException(Exception e)
 		{
-			Debug.Write(e.GetType().Name + ": " + e.Message, e.StackTrace ?? "", LogType.Exception);
+			List<string> frames = new List<string>();
+			foreach (string frame in (e.StackTrace ?? "").Split('\n'))
+				if (!frame.Contains(" System.Reflection.") && !frame.Contains(" InvokeStub_")) frames.Add(frame);
+			Debug.Write(e.GetType().Name + ": " + e.Message, string.Join("\n", frames), LogType.Exception);
 		}
 
 		internal static Coroutine Run(MonoBehaviour b, IEnumerator e)

@@ -327,6 +327,12 @@ public class OnlineTests : IDisposable
 			if (Messages.Count > 0)
 				throw new InvalidOperationException(Messages.Dequeue());
 		}
+
+		// a message that throws (the engine calls a method by reflection)
+		void Fail(string message)
+		{
+			throw new InvalidOperationException(message);
+		}
 	}
 
 	static void Throw(params string[] messages)
@@ -365,7 +371,12 @@ public class OnlineTests : IDisposable
 			Application.internetReachability = NetworkReachability.NotReachable;
 			Throw("offline");
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			Throw("offline", "a", "a", "Call connect() and wait for onConnected()", "b", "c");
+			Throw("offline");
+			// the same error from the same place, in the method's first call and a later one
+			GameObject thrower = GameObject.Find("Thrower");
+			thrower.SendMessage("Fail", "a", SendMessageOptions.RequireReceiver);
+			thrower.SendMessage("Fail", "a", SendMessageOptions.RequireReceiver);
+			Throw("Call connect() and wait for onConnected()", "b", "c");
 			Debug.LogError("an error");
 			Throw("d", "e");
 			Assert.True(Until(() => server.Reports.Count >= 4));
