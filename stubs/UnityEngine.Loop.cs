@@ -179,14 +179,14 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
-		// the trace holds the frames of the code that threw, as the engine's does: the runtime's reflection frames
-		// are left out, since they differ between the first call of a method and the later ones
+		// the trace holds the frames of the code that threw, as the engine's does: it ends before the runtime's
+		// reflection frames, which differ from call to call of one method
 		internal static void LogException(Exception e)
 		{
-			List<string> frames = new List<string>();
-			foreach (string frame in (e.StackTrace ?? "").Split('\n'))
-				if (!frame.Contains(" System.Reflection.") && !frame.Contains(" InvokeStub_")) frames.Add(frame);
-			Debug.Write(e.GetType().Name + ": " + e.Message, string.Join("\n", frames), LogType.Exception);
+			string[] frames = (e.StackTrace ?? "").Split('\n');
+			int n = 0;
+			while (n < frames.Length && !frames[n].Contains(" System.Reflection.") && !frames[n].Contains(" System.RuntimeMethodHandle.") && !frames[n].Contains(" InvokeStub_")) n++;
+			Debug.Write(e.GetType().Name + ": " + e.Message, string.Join("\n", frames, 0, n), LogType.Exception);
 		}
 
 		internal static Coroutine Run(MonoBehaviour b, IEnumerator e)
