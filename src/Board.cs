@@ -1,4 +1,4 @@
-using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -70,7 +70,8 @@ public class Board : MonoBehaviour
 		List<Tile[]> pairs = DealPairs(ListTiles, rnd);
 		for (int i = 0; i < pairs.Count; i++)
 		{
-			pairs[i][0].Face = pairs[i][1].Face = faces[i % faces.Count];
+			pairs[i][0].Face = faces[i % faces.Count];
+			pairs[i][1].Face = faces[i % faces.Count];
 		}
 		StartPlaying();
 	}
@@ -118,7 +119,8 @@ public class Board : MonoBehaviour
 		StarTime = ListTiles.Count * STAR_SECONDS_PER_TILE;
 		TimePlayed = 0;
 		HintsUsed = 0;
-		ShufflesUsed = ShufflesDealt = 0;
+		ShufflesUsed = 0;
+		ShufflesDealt = 0;
 		return true;
 	}
 
@@ -215,11 +217,11 @@ public class Board : MonoBehaviour
 		for (int i = 0; i < among.Count; i++)
 		{
 			Tile other = among[i];
-			if (other == tile || Math.Abs(other.Y - tile.Y) >= 2)
+			if (other == tile || Mathf.Abs(other.Y - tile.Y) >= 2)
 			{
 				continue;
 			}
-			if (other.Z > tile.Z && Math.Abs(other.X - tile.X) < 2)
+			if (other.Z > tile.Z && Mathf.Abs(other.X - tile.X) < 2)
 			{
 				return false;
 			}
@@ -234,7 +236,38 @@ public class Board : MonoBehaviour
 
 	private List<Tile> GetTilesOnBoard()
 	{
-		return ListTiles.FindAll(t => t.IsOnBoard);
+		List<Tile> onBoard = new List<Tile>();
+		for (int i = 0; i < ListTiles.Count; i++)
+		{
+			if (ListTiles[i].IsOnBoard)
+			{
+				onBoard.Add(ListTiles[i]);
+			}
+		}
+		return onBoard;
+	}
+
+	private static List<Tile> GetFree(List<Tile> among)
+	{
+		List<Tile> free = new List<Tile>();
+		for (int i = 0; i < among.Count; i++)
+		{
+			if (IsFree(among[i], among))
+			{
+				free.Add(among[i]);
+			}
+		}
+		return free;
+	}
+
+	private static List<string> GetFaces(List<Tile> tiles)
+	{
+		List<string> faces = new List<string>();
+		for (int i = 0; i < tiles.Count; i++)
+		{
+			faces.Add(tiles[i].Face);
+		}
+		return faces;
 	}
 
 	/// <summary>
@@ -243,7 +276,7 @@ public class Board : MonoBehaviour
 	private List<Tile[]> GetMatches()
 	{
 		List<Tile> onBoard = GetTilesOnBoard();
-		List<Tile> free = onBoard.FindAll(t => IsFree(t, onBoard));
+		List<Tile> free = GetFree(onBoard);
 		List<Tile[]> matches = new List<Tile[]>();
 		for (int i = 0; i < free.Count; i++)
 		{
@@ -270,7 +303,7 @@ public class Board : MonoBehaviour
 			List<Tile[]> pairs = new List<Tile[]>();
 			while (left.Count >= 2)
 			{
-				List<Tile> free = left.FindAll(t => IsFree(t, left));
+				List<Tile> free = GetFree(left);
 				if (free.Count < 2)
 				{
 					break;
@@ -290,12 +323,12 @@ public class Board : MonoBehaviour
 		return null;
 	}
 
-	private static void Mix<T>(List<T> list, System.Random rnd)
+	private static void Mix(IList list, System.Random rnd)
 	{
 		for (int i = list.Count - 1; i > 0; i--)
 		{
 			int j = rnd.Next(i + 1);
-			T t = list[i];
+			object t = list[i];
 			list[i] = list[j];
 			list[j] = t;
 		}
@@ -339,7 +372,15 @@ public class Board : MonoBehaviour
 		}
 		if (Globals.TheOptions.QuickMatch)
 		{
-			List<Tile[]> partners = GetMatches().FindAll(m => m[0] == tile || m[1] == tile);
+			List<Tile[]> matches = GetMatches();
+			List<Tile[]> partners = new List<Tile[]>();
+			for (int i = 0; i < matches.Count; i++)
+			{
+				if (matches[i][0] == tile || matches[i][1] == tile)
+				{
+					partners.Add(matches[i]);
+				}
+			}
 			if (partners.Count == 1)
 			{
 				Match(tile, partners[0][0] == tile ? partners[0][1] : partners[0][0]);
@@ -403,7 +444,8 @@ public class Board : MonoBehaviour
 
 	private void AddUndoMatch(Tile a, Tile b)
 	{
-		a.IsOnBoard = b.IsOnBoard = false;
+		a.IsOnBoard = false;
+		b.IsOnBoard = false;
 		a.gameObject.SetActive(false);
 		b.gameObject.SetActive(false);
 		Transform item = PoolManager.Pools["PoolMain"].Spawn(PrefabUndoListItem);
@@ -447,7 +489,8 @@ public class Board : MonoBehaviour
 		UndoMatch undo = UndoList[UndoList.Count - 1];
 		UndoList.RemoveAt(UndoList.Count - 1);
 		PoolManager.Pools["PoolMain"].Despawn(undo.TransformUndoListItem);
-		undo.TileA.IsOnBoard = undo.TileB.IsOnBoard = true;
+		undo.TileA.IsOnBoard = true;
+		undo.TileB.IsOnBoard = true;
 		undo.TileA.gameObject.SetActive(true);
 		undo.TileB.gameObject.SetActive(true);
 		ClearHint();
@@ -472,7 +515,8 @@ public class Board : MonoBehaviour
 		{
 			ClearHint();
 			SetSelected(null);
-			matches[0][0].IsHint = matches[0][1].IsHint = true;
+			matches[0][0].IsHint = true;
+			matches[0][1].IsHint = true;
 			HintsUsed++;
 			UpdateTilesetStates();
 		}
@@ -502,7 +546,7 @@ public class Board : MonoBehaviour
 			}
 		}
 		// Equal faces side by side, so each even index starts a pair of one face
-		List<string> faces = onBoard.ConvertAll(t => t.Face);
+		List<string> faces = GetFaces(onBoard);
 		faces.Sort(string.CompareOrdinal);
 		List<int> order = new List<int>();
 		for (int i = 0; i < pairs.Count; i++)
@@ -512,7 +556,8 @@ public class Board : MonoBehaviour
 		Mix(order, rnd);
 		for (int i = 0; i < pairs.Count; i++)
 		{
-			pairs[i][0].Face = pairs[i][1].Face = faces[order[i]];
+			pairs[i][0].Face = faces[order[i]];
+			pairs[i][1].Face = faces[order[i]];
 		}
 		if (!auto)
 		{
@@ -540,7 +585,7 @@ public class Board : MonoBehaviour
 			return;
 		}
 		BoardData data = CurrentBoardData;
-		LastSetTime = Math.Min((int)TimePlayed, 99999);
+		LastSetTime = Mathf.Min((int)TimePlayed, 99999);
 		bool[] stars = new bool[] { true, LastSetTime <= StarTime && HintsUsed == 0, HintsUsed == 0 && ShufflesUsed == 0 };
 		bool[] newStars = new bool[3];
 		int numNewStars = 0;
@@ -585,8 +630,13 @@ public class Board : MonoBehaviour
 		{
 			return;
 		}
-		save.SetString("s.c.Faces", string.Join(",", ListTiles.ConvertAll(t => t.Face).ToArray()), true);
-		save.SetString("s.c.Undo", string.Join(",", UndoList.ConvertAll(u => u.TileA.Slot + "-" + u.TileB.Slot).ToArray()), true);
+		List<string> undo = new List<string>();
+		for (int i = 0; i < UndoList.Count; i++)
+		{
+			undo.Add(UndoList[i].TileA.Slot + "-" + UndoList[i].TileB.Slot);
+		}
+		save.SetString("s.c.Faces", string.Join(",", GetFaces(ListTiles).ToArray()), true);
+		save.SetString("s.c.Undo", string.Join(",", undo.ToArray()), true);
 		save.SetFloat("s.c.Time", TimePlayed, true);
 		save.SetInt("s.c.Hints", HintsUsed, true);
 		save.SetInt("s.c.Shuffles", ShufflesUsed, true);
@@ -621,7 +671,8 @@ public class Board : MonoBehaviour
 		}
 		TimePlayed = save.GetFloat("s.c.Time", 0, checkIcloud, false);
 		HintsUsed = save.GetInt("s.c.Hints", 0, checkIcloud, false, false);
-		ShufflesUsed = ShufflesDealt = save.GetInt("s.c.Shuffles", 0, checkIcloud, false, false);
+		ShufflesUsed = save.GetInt("s.c.Shuffles", 0, checkIcloud, false, false);
+		ShufflesDealt = ShufflesUsed;
 		StartPlaying();
 	}
 

@@ -73,7 +73,9 @@ public class BoardList : NorvitiaPanel {
 		List<BoardData> list = SceneMain.Instance.TheBoardGroupList.ListAllBoardDataItems.GetRange(boardGroupItem.FromBoard-1, boardGroupItem.ToBoard-boardGroupItem.FromBoard+1);
 		// Fewest stars first, so the boards still to do come on top; equal ones keep their number order.
 		if (Globals.TheOptions.SortOnStars) {
-			list.Sort((a, b) => a.GetNumCompletedStars() != b.GetNumCompletedStars() ? a.GetNumCompletedStars().CompareTo(b.GetNumCompletedStars()) : a.BoardNumber.CompareTo(b.BoardNumber));
+			list.Sort(delegate (BoardData a, BoardData b) {
+				return a.GetNumCompletedStars() != b.GetNumCompletedStars() ? a.GetNumCompletedStars().CompareTo(b.GetNumCompletedStars()) : a.BoardNumber.CompareTo(b.BoardNumber);
+			});
 		}
 
 		float y = 0;

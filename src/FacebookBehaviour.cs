@@ -65,8 +65,7 @@ public class FacebookBehaviour : MonoBehaviour
 		for (int i = 0; i < list.Count; i++)
 		{
 			NorvitiaFacebookFriend friend = new NorvitiaFacebookFriend();
-			friend.id = list[i].id;
-			friend.name = list[i].name ?? string.Empty;
+			friend.name = list[i].name == null ? string.Empty : list[i].name;
 			friend.stars = list[i].stars;
 			friend.friendItem = pool.Spawn(PrefabFriendItem).GetComponent<FriendItem>();
 			panel.ListFriendItems.Add(friend.friendItem);

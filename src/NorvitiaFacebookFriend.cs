@@ -4,7 +4,6 @@
 /// </summary>
 public class NorvitiaFacebookFriend
 {
-	public string id = string.Empty;
 	public string name = string.Empty;
 	public int stars = 0;
 	public FriendItem friendItem;

@@ -27,7 +27,8 @@ public class NorvitiaSave
 
 	public string GetString(string key, string defaultValue, bool checkIcloud, bool highest)
 	{
-		string local = Convert.ToString(GetValue(key, false) ?? defaultValue, CultureInfo.InvariantCulture);
+		object localValue = GetValue(key, false);
+		string local = Convert.ToString(localValue == null ? defaultValue : localValue, CultureInfo.InvariantCulture);
 		string cloud = checkIcloud ? Convert.ToString(GetValue(key, true), CultureInfo.InvariantCulture) : null;
 		return cloud == null || (highest && cloud == string.Empty) ? local : cloud;
 	}
@@ -60,12 +61,15 @@ public class NorvitiaSave
 
 	private double GetNumber(string key, double defaultValue, bool checkIcloud, bool highest, bool lowest)
 	{
-		double local = Convert.ToDouble(GetValue(key, false) ?? defaultValue, CultureInfo.InvariantCulture);
+		object localValue = GetValue(key, false);
+		double local = Convert.ToDouble(localValue == null ? defaultValue : localValue, CultureInfo.InvariantCulture);
 		object cloudValue = checkIcloud ? GetValue(key, true) : null;
 		if (cloudValue == null)
 			return local;
 		double cloud = Convert.ToDouble(cloudValue, CultureInfo.InvariantCulture);
-		return highest ? Math.Max(cloud, local) : (lowest ? Math.Min(cloud, local) : cloud);
+		if (highest)
+			return cloud > local ? cloud : local;
+		return lowest && local < cloud ? local : cloud;
 	}
 
 	private object GetValue(string key, bool cloud)

@@ -224,7 +224,7 @@ public class SceneMain : MonoBehaviour
 	/// </summary>
 	private void UpdateDownloads()
 	{
-		WWW www = LoadingAssetBundleBackground ?? LoadingAssetBundleTileset;
+		WWW www = LoadingAssetBundleBackground != null ? LoadingAssetBundleBackground : LoadingAssetBundleTileset;
 		if (www == null)
 		{
 			return;
@@ -322,7 +322,11 @@ public class SceneMain : MonoBehaviour
 		tk2dUIAudioManager.Instance.audioSrc.volume = Globals.TheOptions.SoundVolume;
 		TheMusicPlayer.UpdateVolume();
 
-		BackgroundItem background = TheOptionsBehaviour.FindBackgroundItem(Globals.TheOptions.Background) ?? TheOptionsBehaviour.FindBackgroundItem(Globals.OPTION_DEFAULT_BACKGROUND);
+		BackgroundItem background = TheOptionsBehaviour.FindBackgroundItem(Globals.TheOptions.Background);
+		if (background == null)
+		{
+			background = TheOptionsBehaviour.FindBackgroundItem(Globals.OPTION_DEFAULT_BACKGROUND);
+		}
 		if (background.IsAssetBundle)
 		{
 			IsDownloadingAssetBundleBackground = !background.IsAssetBundleCached();
@@ -333,7 +337,11 @@ public class SceneMain : MonoBehaviour
 			TheOptionsBehaviour.SelectLoadedBackground(background);
 		}
 
-		TilesetItem tileset = TheOptionsBehaviour.FindTilesetItem(Globals.TheOptions.Tileset) ?? TheOptionsBehaviour.FindTilesetItem(Globals.OPTION_DEFAULT_TILESET);
+		TilesetItem tileset = TheOptionsBehaviour.FindTilesetItem(Globals.TheOptions.Tileset);
+		if (tileset == null)
+		{
+			tileset = TheOptionsBehaviour.FindTilesetItem(Globals.OPTION_DEFAULT_TILESET);
+		}
 		if (tileset.IsAssetBundle)
 		{
 			IsDownloadingAssetBundleTileset = !tileset.IsAssetBundleCached();

@@ -10,7 +10,6 @@ public static class FB
 
 	public class Friend
 	{
-		public string id;
 		public string name;
 		public string pictureUrl;
 		public int stars;

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, UpperRight = 2, MiddleLeft, MiddleRight = 5, LowerLeft, LowerRight = 8 }
 	public enum TextureFormat { DXT1 = 10 }
 
 	public class Texture : Object
@@ -31,7 +31,6 @@ namespace UnityEngine
 		Material() { }
 	}
 
-	public class Sprite : Object { }
 	public class AudioClip : Object { }
 	public class TextAsset : Object
 	{
@@ -89,7 +88,6 @@ namespace UnityEngine
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = clip != null; }
-		public void Stop() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { }
 	}
 
@@ -112,7 +110,6 @@ namespace UnityEngine
 	public class TextEditor
 	{
 		public GUIContent content = new GUIContent();
-		public void Copy() { GUIUtility.systemCopyBuffer = content.text; }
 		public void Paste() { content.text += GUIUtility.systemCopyBuffer; }
 	}
 
@@ -134,7 +131,6 @@ namespace UnityEngine
 			o.name = name;
 			return o;
 		}
-		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 	}
 
 	public class AssetBundle : Object

@@ -80,7 +80,6 @@ namespace UnityEngine
 				AddComponent(t);
 		}
 		public Transform transform { get { return (Transform)comps[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return self; } }
 		public bool activeInHierarchy { get { return self && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value)
@@ -304,13 +303,6 @@ namespace UnityEngine
 		public Transform root { get { return par == null ? this : par.root; } }
 		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int index) { return kids[index]; }
-		public Transform Find(string path)
-		{
-			Transform t = this;
-			foreach (string n in path.Split('/'))
-				if ((t = t.kids.Find(k => k.name == n)) == null) return null;
-			return t;
-		}
 		public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }
 	}
 }

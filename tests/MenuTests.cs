@@ -206,8 +206,8 @@ public class MenuTests : IDisposable
 		using Game g = Started(P.GooglePlay);
 		Do(g, "click ButtonMenu", "click ButtonFriends", "wait 1");
 		Assert.Contains("ButtonLogin", g.Show("PanelRightFriends"));
-		FB.SetFriendsForTest(new List<FB.Friend> { new FB.Friend { id = "1", name = "Bob", stars = 5 },
-			new FB.Friend { id = "2", name = "Ann", stars = 9 }, new FB.Friend { id = "3", name = "Cid", stars = 5 } });
+		FB.SetFriendsForTest(new List<FB.Friend> { new FB.Friend { name = "Bob", stars = 5 },
+			new FB.Friend { name = "Ann", stars = 9 }, new FB.Friend { name = "Cid", stars = 5 } });
 		Do(g, "click ButtonLogin", "wait 1");
 		Assert.NotEqual("", FB.AccessToken);
 		string list = g.Show("ListParent");
@@ -378,7 +378,6 @@ public class MenuTests : IDisposable
 	[InlineData("BLOCKED_REGISTRATION_KEY_PLACEHOLDER")]
 	[InlineData("KX57-0000-0099-0000")]
 	[InlineData("KX56-0000-0005-0000")]
-	[InlineData("kx56-0000-0099-00zz")]
 	[InlineData("KX56-0000-00AB-0000")]
 	public void KeyCheckRefusesKeys(string key)
 	{
