@@ -87,7 +87,7 @@ public class SceneMain : MonoBehaviour
 	[HideInInspector]
 	public tk2dSpriteCollectionData SpriteCollectionTileset;
 
-	// False until the first tileset is in (SelectLoadedTileset then brings back the board)
+	// False from SetupOptions until its tileset is in (SelectLoadedTileset then brings back the player's board)
 	[HideInInspector]
 	public bool startupLoadTileset = false;
 
@@ -150,7 +150,6 @@ public class SceneMain : MonoBehaviour
 
 		// First launch plays the tutorial board; otherwise SelectLoadedTileset (from SetupOptions, or when a
 		// downloaded tileset is in) brings back the board in play or shows the startup panel.
-		startupLoadTileset = false;
 		if (Globals.TheOptions.FirstLaunch)
 		{
 			Globals.TheOptions.FirstLaunch = false;
@@ -313,10 +312,12 @@ public class SceneMain : MonoBehaviour
 
 	/// <summary>
 	/// The options applied to the scene (at the start and after a player switch): labels, volumes, background
-	/// and tileset. Downloaded ones are handed on by Update once their bundle is in.
+	/// and tileset, whose load brings back the player's board. Downloaded ones are handed on by Update once
+	/// their bundle is in.
 	/// </summary>
 	public void SetupOptions()
 	{
+		startupLoadTileset = false;
 		TextTime.gameObject.SetActive(Globals.TheOptions.ShowTime);
 		TextMatchesLeft.gameObject.SetActive(Globals.TheOptions.ShowMatchesLeft);
 		tk2dUIAudioManager.Instance.audioSrc.volume = Globals.TheOptions.SoundVolume;

@@ -35,12 +35,13 @@ public class Game : IDisposable
 	}
 
 	/// <summary>
-	/// Plays the board in hand to its end as a player does: two free tiles of one face at a time (free ones show
-	/// without the locked tint), then a second for the finish; on a first start that is the tutorial's board.
+	/// Plays the board in hand to its end (or that many matches) as a player does: two free tiles of one face at a
+	/// time (free ones show without the locked tint), then a second for the finish; on a first start that is the
+	/// tutorial's board.
 	/// </summary>
-	public Game PlayOut()
+	public Game PlayOut(int matches = 100)
 	{
-		for (int n = 0; n < 100; n++)
+		for (int n = 0; n < matches; n++)
 		{
 			IGrouping<string, Match> pair = Regex.Matches(Show("Board"), @"(Tile-\d+) <([^ >]+)>").Cast<Match>()
 				.GroupBy(m => m.Groups[2].Value).FirstOrDefault(p => p.Count() > 1);

@@ -223,16 +223,24 @@ public class MenuTests : IDisposable
 	public void ProfilesAddRenameSwitchAndDeletePlayers()
 	{
 		using Game g = Started(P.CasualPortal);
+		// a match on board 1; the new player has no board in play: the startup panel
+		Do(g, "click ButtonMenu", "click ButtonBoards", "click PanelRightBoardsGroups/Item-001", "click PanelRightBoards/Item-000");
+		g.PlayOut(1);
 		Do(g, "click ButtonMenu", "click ButtonPlayers", "click ButtonNew", "type Anna", "key Return", "wait 0.1");
 		Assert.Contains("RadioPlayer2 [x]\n      LabelPlayer2 \"Anna\"", g.Show("PanelProfiles"));
 		Do(g, "click PanelProfiles/ButtonOK", "wait 0.1");
 		Assert.Equal(1, Globals.TheSavegame.CurrentPlayer);
 		Assert.Equal(0, Globals.TheOptions.StarsCount);
-		Do(g, "click ButtonMenu", "click ButtonPlayers", "click ButtonRename", "type Bea", "key Return", "wait 0.1");
+		Assert.Contains("LabelMessage", g.Show("PanelRightStartup"));
+		Assert.Equal("", g.Show("Board"));
+		Do(g, "click ButtonPlayers", "click ButtonRename", "type Bea", "key Return", "wait 0.1");
 		Assert.Contains("LabelPlayer2 \"Bea\"", g.Show("PanelProfiles"));
 		Do(g, "click RadioPlayer1", "click PanelProfiles/ButtonOK", "wait 0.1");
 		Assert.Equal(0, Globals.TheSavegame.CurrentPlayer);
 		Assert.Equal(3, Globals.TheOptions.StarsCount);
+		// the first player's board with the match is back
+		Assert.Equal(34, Regex.Matches(g.Show("Board"), "Tile-").Count);
+		Assert.Equal("", g.Show("PanelRightStartup"));
 		Do(g, "click ButtonMenu", "click ButtonPlayers", "click RadioPlayer2", "click ButtonDelete");
 		Assert.Equal(Text("DELETE PLAYER").Replace("%", "Bea"), Box.LabelMessage.text);
 		Do(g, "click ButtonConfirm");
