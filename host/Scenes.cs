@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 public static class Scenes
 {
 	// behaviour -> the object that holds it; Panel* are the panel roots that SceneMain names (inactive, parked);
-	// the interstitial's panel is a child, as its downloads run while the panel is hidden
+	// the promo ads' panels are children, as their downloads run while the panels are hidden (the banner's in place)
 	const string OBJECTS = "GameMenuBehaviour:PanelLeftGameMenu PuzzleMenuBehaviour:PanelLeftPuzzleMenu BoardGroupList:PanelRightBoardsGroups " +
 		"BoardList:PanelRightBoards GoalList:PanelRightGoals OptionsBehaviour:PanelRightOptions FriendsBehaviour:PanelRightFriends " +
 		"UpgradeBehaviour:PanelRightUpgrade StartupBehaviour:PanelRightStartup CreditsBehaviour:PanelRightCredits HelpBehaviour:PanelRightHelp " +
@@ -84,11 +84,12 @@ public static class Scenes
 		{
 			string[] p = s.Split(':', '/');
 			GameObject g = Child(p.Length > 2 ? Find(root.transform, p[1]) : root.transform, p[p.Length - 1]);
-			GameObject panel = p[0] == "NorvitiaAdInterstitial" ? Child(g.transform, "PanelNorvitiaAdInterstitial") : g;
+			GameObject panel = p[0].StartsWith("NorvitiaAd") ? Child(g.transform, "Panel" + p[0]) : g;
 			if (panel.name.StartsWith("Panel"))
 			{
 				panel.SetActive(false);
-				panel.transform.localPosition = SceneMain.POSITION_COMPLETELY_HIDDEN;
+				if (p[0] != "NorvitiaAdBanner")
+					panel.transform.localPosition = SceneMain.POSITION_COMPLETELY_HIDDEN;
 			}
 			if (p[0] == "SoundCore" || p[0] == "MusicPlayer")
 				g.AddComponent<AudioSource>();

@@ -50,6 +50,7 @@ public class SceneMain : MonoBehaviour
 	public Transform TransformPanelPopupMessage;
 	public Transform TransformPanelPopupProgress;
 	public Transform TransformPanelNorvitiaAdInterstitial;
+	public Transform TransformPanelNorvitiaAdBanner;
 
 	public Board TheBoard;
 	public Tutorial TheTutorial;
@@ -197,6 +198,9 @@ public class SceneMain : MonoBehaviour
 		GoButtonPuzzleMenu.SetActive(!TheTutorial.TutorialTouchMessage && playing);
 
 		UpdateDownloads();
+
+		// The promo banner shows once its picture is in, beside the board or a main panel that has room for ads
+		TransformPanelNorvitiaAdBanner.gameObject.SetActive(TheNorvitiaAdBanner.IsReady && (CurrentMainPanel == null || CurrentMainPanel.HasAds()));
 
 		if (Globals.DemoTimer != null)
 		{

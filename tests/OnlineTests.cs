@@ -238,12 +238,20 @@ public class OnlineTests : IDisposable
 		Serve("banner.png", Png);
 		using (Game g = new Game(Platform.GooglePlay))
 		{
+			// no banner before its picture is in
+			Assert.Equal(string.Empty, g.Show("AdBanner"));
 			// a regular player: the sixth visit, nine completed boards
 			PlayerPrefs.SetInt(NorvitiaNetwork.KEY_ADSCHECKUSAGE, NorvitiaNetwork.ADSCHECK_COUNT - 1);
 			Net(g, "ProcessTextFileCode", "completedboards=" + NorvitiaNetwork.ASKRATE_COUNT);
 			Assert.True(Until(() => g.Show("PanelNorvitiaAdInterstitial").Contains("\"Try Epic Mahjong 2!\"") && g.Show("AdBanner").Contains("texture banner.png")));
 			Assert.Contains("texture promo.png", g.Show("PanelNorvitiaAdInterstitial"));
-			Do(g, "click PanelNorvitiaAdInterstitial/ButtonYes", "click ButtonClickedAd");
+			// none beside a panel without ads, and none once clicked
+			Do(g, "click PanelNorvitiaAdInterstitial/ButtonYes", "click PanelMessageBox/ButtonOK");
+			g.PlayOut();
+			Do(g, "click ButtonMenu", "click ButtonUpgrade");
+			Assert.Equal(string.Empty, g.Show("AdBanner"));
+			Do(g, "click ButtonMenu", "click ButtonClickedAd");
+			Assert.Equal(string.Empty, g.Show("AdBanner"));
 			Assert.Equal(string.Empty, g.Show("PanelNorvitiaAdInterstitial"));
 			Assert.Contains("OpenURL: http://promo.example/game2", console.ToString());
 			Assert.Contains("OpenURL: http://promo.example/banner", console.ToString());
@@ -296,7 +304,7 @@ public class OnlineTests : IDisposable
 			Assert.False(ad.IsActive);
 			// banner: a language line picks the image; a click opens the link and retires it
 			banner.ProcessTextFile("b1" + link + "b\n" + url + "b.png\nenglish=" + url + "BEN.png");
-			Assert.True(Until(() => banner.IsReady));
+			Assert.True(Until(() => g.Show("AdBanner").Contains("ButtonClickedAd")));
 			Assert.Contains("/ben.png", Asked());
 			Do(g, "click ButtonClickedAd");
 			Assert.Contains("OpenURL: http://promo.example/b", console.ToString());
