@@ -205,8 +205,7 @@ public class Commands
 	// the collection a sprite is drawn from, as "NAME/", unless it is the main scene's own
 	static string Collection(tk2dBaseSprite sprite)
 	{
-		bool other = sprite.Collection && (!SceneMain.Instance || sprite.Collection != SceneMain.Instance.SpriteCollectionMain);
-		return other ? sprite.Collection.name + "/" : string.Empty;
+		return sprite.Collection && sprite.Collection != SceneMain.Instance.SpriteCollectionMain ? sprite.Collection.name + "/" : string.Empty;
 	}
 
 	static string Describe(GameObject g)

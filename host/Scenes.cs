@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 public static class Scenes
 {
 	// behaviour -> the object that holds it; Panel* are the panel roots that SceneMain names (inactive, parked);
-	// the promo ads' panels are children, as their downloads run while the panels are hidden (the banner's in place)
+	// the promo ads' panels are children, as their downloads run while the panels are hidden (the banner's is not parked)
 	const string OBJECTS = "GameMenuBehaviour:PanelLeftGameMenu PuzzleMenuBehaviour:PanelLeftPuzzleMenu BoardGroupList:PanelRightBoardsGroups " +
 		"BoardList:PanelRightBoards GoalList:PanelRightGoals OptionsBehaviour:PanelRightOptions FriendsBehaviour:PanelRightFriends " +
 		"UpgradeBehaviour:PanelRightUpgrade StartupBehaviour:PanelRightStartup CreditsBehaviour:PanelRightCredits HelpBehaviour:PanelRightHelp " +
