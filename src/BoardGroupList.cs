@@ -293,7 +293,8 @@ public class BoardGroupList : NorvitiaPanel {
 			SceneMain.Instance.TheBoardList.CurrentBoardData.BoardGroupItem.SpriteBackground.color = BoardList.ITEM_SELECTED;
 			SceneMain.Instance.TheBoardList.CurrentBoardData.BoardGroupItem.SpriteBackground.gameObject.SetActive(true);
 			if (Scrollbar != null && Scrollbar.gameObject.activeInHierarchy) {
-				int position = ListSpawnedItems.IndexOf(SceneMain.Instance.TheBoardList.CurrentBoardData.BoardGroupItem.trans);
+				// The group's row index: the daily row comes before the groups.
+				int position = ListSpawnedItems.IndexOf(SceneMain.Instance.TheBoardList.CurrentBoardData.BoardGroupItem.trans) + 1;
 				// Scrolls so the selected group sits one row below the top. Row indices 0 and 1
 				// leave the list at the top.
 				ScrollableArea.contentContainer.transform.SetY(ITEM_HEIGHT * (position <= 1 ? 0 : position - 1));

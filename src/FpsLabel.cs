@@ -23,8 +23,8 @@ public class FpsLabel : MonoBehaviour
     void Update()
     {
         // timeScale over deltaTime is this frame's rate, scaled so a paused or slowed game reads
-        // lower.
-        accum += Time.timeScale / Time.deltaTime;
+        // lower; a paused frame (no time passed) counts as zero.
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
     }
 
@@ -32,8 +32,8 @@ public class FpsLabel : MonoBehaviour
     {
         while (true)
         {
-            // If no frame ran in the window, frames is zero and this float division gives NaN.
-            float fps = accum / frames;
+            // If no frame ran in the window (the first pass runs in Start), the rate reads zero.
+            float fps = frames > 0 ? accum / frames : 0;
             theFrameRate = fps;
             sFPS = fps.ToString("f" + Mathf.Clamp(nbDecimal, 0, 10));
             TextFps.text = sFPS;

@@ -453,21 +453,21 @@ public static class Globals
     {
         string osinfo = SystemInfo.operatingSystem;
 
-        return (osinfo.Contains("iPhone OS 1") ||
-                osinfo.Contains("iPhone OS 2") ||
-                osinfo.Contains("iPhone OS 3") ||
-                osinfo.Contains("iPhone OS 4"));
+        return (osinfo.Contains("iPhone OS 1.") ||
+                osinfo.Contains("iPhone OS 2.") ||
+                osinfo.Contains("iPhone OS 3.") ||
+                osinfo.Contains("iPhone OS 4."));
     }
     
     public static bool HasBelowIos6()
     {
         string osinfo = SystemInfo.operatingSystem;
 
-        return (osinfo.Contains("iPhone OS 1") ||
-                osinfo.Contains("iPhone OS 2") ||
-                osinfo.Contains("iPhone OS 3") ||
-                osinfo.Contains("iPhone OS 4") ||
-                osinfo.Contains("iPhone OS 5"));
+        return (osinfo.Contains("iPhone OS 1.") ||
+                osinfo.Contains("iPhone OS 2.") ||
+                osinfo.Contains("iPhone OS 3.") ||
+                osinfo.Contains("iPhone OS 4.") ||
+                osinfo.Contains("iPhone OS 5."));
     }
     
     public static void Log(object obj)

@@ -47,8 +47,8 @@ public class NorvitiaAdBanner : MonoBehaviour
 		{
 			string alreadyDone = PlayerPrefs.GetString(KEY_ALREADYCLICKED);
 			PromoId = lines[0].ToLower();
-			// This is a substring test on the stored list, not an exact id match.
-			if (!alreadyDone.Contains(PromoId))
+			// An exact id match on the stored list.
+			if (!(alreadyDone + "|").Contains("|" + PromoId + "|"))
 			{
 				this.openUrl = lines[1];
 				this.imageUrl = lines[2];
@@ -135,6 +135,11 @@ public class NorvitiaAdBanner : MonoBehaviour
 						ProcessImageFile(theTexture);
 					}
 				}
+			}
+			// another check of the promo (the feed read again) took the download
+			else
+			{
+				finished = true;
 			}
 		}
 	}

@@ -139,7 +139,7 @@ public class NorvitiaAdInterstitial : MonoBehaviour
 		{
 			string alreadyDone = PlayerPrefs.GetString(KEY_ALREADYCLICKED);
 			promoId = lines[0].ToLower();
-			if (!alreadyDone.Contains(promoId))
+			if (!(alreadyDone + "|").Contains("|" + promoId + "|"))
 			{
 				this.openUrl = lines[1];
 				this.imageUrl = lines[2];
@@ -227,6 +227,11 @@ public class NorvitiaAdInterstitial : MonoBehaviour
 						ProcessImageFile(theTexture);
 					}
 				}
+			}
+			// another check of the promo (the feed read again) took the download
+			else
+			{
+				finished = true;
 			}
 		}
 	}

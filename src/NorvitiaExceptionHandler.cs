@@ -134,5 +134,6 @@ public class NorvitiaExceptionHandler : MonoBehaviour
 		{
 			result = "Logged! " + www.text;
 		}
+		www.Dispose();
 	}
 }

@@ -113,6 +113,10 @@ public abstract class NorvitiaPanel : NorvitiaMonoBehaviour
     {
         Vector3 hidePosition = GetHidePosition(panelType);
 
+        // a show tween still running would end later and clear TweenPanel, orphaning this one
+        if (TweenPanel != null)
+            TweenPanel.destroy();
+
         GoTweenConfig tp = new GoTweenConfig()
             .localPosition(new Vector3(hidePosition.x, hidePosition.y, thePanel.localPosition.z), false)
             .setEaseType(GoEaseType.SineOut);

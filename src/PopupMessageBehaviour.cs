@@ -63,7 +63,7 @@ public class PopupMessageBehaviour : NorvitiaMonoBehaviour
                 LabelMessage.Commit();
 
 				SpriteIcon.SetSprite(popupMessageItem.Icon);
-				TransformIcon.localRotation = new Quaternion(0, 0, 0, 0);
+				TransformIcon.localRotation = Quaternion.identity;
 				rotateIcon = popupMessageItem.RotateIcon;
 
 				Vector3 positionVisible = new Vector3(0, 0, SceneMain.Instance.TransformPanelPopupMessage.localPosition.z);

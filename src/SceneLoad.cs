@@ -49,6 +49,7 @@ public class SceneLoad : MonoBehaviour
 
     private int logoIndex;
     private Texture2D currentLogo;
+    private WWW logoWww;
     private kTimer fadeTimer;
     private bool hasResetInput;
     private List<LogoPart> logoList = new List<LogoPart>();
@@ -207,6 +208,12 @@ public class SceneLoad : MonoBehaviour
             hasResetInput = true;
         }
 
+        if (logoWww != null && logoWww.isDone)
+        {
+            this.currentLogo = logoWww.texture;
+            logoWww = null;
+        }
+
         if(fadeTimer != null)
         {
             this.fadeTimer.Update();
@@ -239,9 +246,8 @@ public class SceneLoad : MonoBehaviour
 
         // go to the next logo and fade in
         var logo = this.logoList[this.logoIndex];
-        // Loaded synchronously from a local file and read right away.
-        WWW www = new WWW("file:///" + logo.imageFile);
-        this.currentLogo = www.texture;
+        // Read from a local file in the background; Update takes the texture once it is in.
+        this.logoWww = new WWW("file:///" + logo.imageFile);
 
         this.fadeTimer = new kTimer();
         this.fadeTimer.Start(new float[3] { FADE_PHASE_1, FADE_PHASE_2, FADE_PHASE_3 });

@@ -107,8 +107,7 @@ public class kTimer
 
 	public bool IsFirstTimeInPhase(int thePhase)
 	{
-		// Allows thePhase == totalPhases, which reads a slot that has no phase.
-		if (thePhase > totalPhases)
+		if (thePhase >= totalPhases)
 		{
 			return false;
 		}

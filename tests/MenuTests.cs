@@ -321,6 +321,9 @@ public class MenuTests : IDisposable
 		try
 		{
 			using Game g = new Game(P.CasualPortal);
+			// a logo is drawn once its file is read in the background
+			g.Commands.RealTime = true;
+			Do(g, "wait 0.1");
 			Assert.Contains("SceneLoad logo logo-0.png", g.Show());
 			Do(g, "wait 4");
 			Assert.Contains("SceneLoad logo logo-1.jpg", g.Show());

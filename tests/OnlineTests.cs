@@ -320,6 +320,13 @@ public class OnlineTests : IDisposable
 			Do(g, "click ButtonYes");
 			Assert.False(banner.IsReady);
 			Assert.Contains("OpenURL: http://promo.example/4", console.ToString());
+			// the feed read again (a resumed game) while the banner's picture downloads: the game goes on
+			Serve("slow.png", Png, 200, 1500);
+			banner.ProcessTextFile("b5" + link + "5\n" + url + "slow.png");
+			Do(g, "wait 0.3");
+			banner.ProcessTextFile("b5" + link + "5\n" + url + "slow.png");
+			Assert.True(Task.Run(() => { Until(() => banner.IsReady); Settle(3); }).Wait(30000), "the game hangs");
+			Assert.True(banner.IsReady);
 		}
 	}
 
