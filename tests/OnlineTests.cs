@@ -325,7 +325,9 @@ public class OnlineTests : IDisposable
 			banner.ProcessTextFile("b5" + link + "5\n" + url + "slow.png");
 			Do(g, "wait 0.3");
 			banner.ProcessTextFile("b5" + link + "5\n" + url + "slow.png");
-			Assert.True(Task.Run(() => { Until(() => banner.IsReady); Settle(3); }).Wait(30000), "the game hangs");
+			Thread frames = new Thread(() => { Until(() => banner.IsReady); Settle(3); }) { IsBackground = true };
+			frames.Start();
+			Assert.True(frames.Join(30000), "the game hangs");
 			Assert.True(banner.IsReady);
 		}
 	}
