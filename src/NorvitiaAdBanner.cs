@@ -59,9 +59,9 @@ public class NorvitiaAdBanner : MonoBehaviour
 					{
 						if (lines[i].ToLower().Contains(Globals.TheOptions.Language.ToLower()))
 						{
-							// When several lines match, the last one wins. The whole line is
-							// lower-cased, so the image URL ends up lower case.
-							imageUrl = lines[i].ToLower().Replace(Globals.TheOptions.Language.ToLower() + "=", string.Empty);
+							// When several lines match, the last one wins. The language prefix is
+							// matched in any case; the image URL keeps its own.
+							imageUrl = System.Text.RegularExpressions.Regex.Replace(lines[i], System.Text.RegularExpressions.Regex.Escape(Globals.TheOptions.Language) + "=", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 						}
 					}
 				}

@@ -153,7 +153,7 @@ public class NorvitiaAdInterstitial : MonoBehaviour
 					{
 						if (i < lines.GetUpperBound(0) && lines[i].ToLower().Contains(Globals.TheOptions.Language.ToLower()))
 						{
-							imageUrl = lines[i].ToLower().Replace(Globals.TheOptions.Language.ToLower() + "=", string.Empty);
+							imageUrl = System.Text.RegularExpressions.Regex.Replace(lines[i], System.Text.RegularExpressions.Regex.Escape(Globals.TheOptions.Language) + "=", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 							messageText = lines[i + 1].Replace("\\n", "\n");
 						}
 					}

@@ -229,6 +229,9 @@ public class NorvitiaNetwork : MonoBehaviour
 
     IEnumerator DownloadFile(String file)
     {
+        // a download that StopAllCoroutines cut off is released before the next one starts
+        if (downloadingFile != null)
+            downloadingFile.Dispose();
         downloadingFile = new WWW(file);
         yield return downloadingFile;
     }
@@ -254,6 +257,7 @@ public class NorvitiaNetwork : MonoBehaviour
                     }
 
                     finished = true;
+                    downloadingFile.Dispose();
                     downloadingFile = null;
 
                     // check for internal server error
@@ -292,6 +296,7 @@ public class NorvitiaNetwork : MonoBehaviour
                     }
 
                     finished = true;
+                    downloadingFile.Dispose();
                     downloadingFile = null;
 
                     // check for internal server error

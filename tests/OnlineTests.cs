@@ -261,7 +261,7 @@ public class OnlineTests : IDisposable
 	[Fact]
 	public void PromoFiles_LinesLanguagesAndAnswers()
 	{
-		foreach (string f in "img.png en.png b.png ben.png".Split(' '))
+		foreach (string f in "img.png EN.png b.png BEN.png".Split(' '))
 			Serve(f, Png);
 		Serve("late.png", Png, 200, 1500);
 		using (Game g = new Game(Platform.GooglePlay))
@@ -276,12 +276,12 @@ public class OnlineTests : IDisposable
 			Settle(1.5f);
 			Assert.False(ad.IsReady || banner.IsReady);
 			Assert.DoesNotContain("/img.png", Asked());
-			// the player's language picks image (lower case) and message ("\n" a line break); Maybe Later keeps the promo
+			// the player's language picks image (its URL in its own case) and message ("\n" a line break); Maybe Later keeps the promo
 			string p1 = "p1" + link + "1\n" + url + "img.png\nHello\ngerman=" + url + "de.png\nHallo\nenglish=" + url + "EN.png\nHi\\nthere";
 			ad.ProcessTextFile(p1);
 			Assert.True(Until(() => ad.IsActive));
 			Assert.Equal("Hi\nthere", ad.LabelMessage.text);
-			Assert.Equal(new[] { "/en.png" }, Asked().Where(p => p.EndsWith(".png")));
+			Assert.Equal(new[] { "/EN.png" }, Asked().Where(p => p.EndsWith(".png")));
 			Do(g, "click ButtonMaybeLater");
 			Assert.False(ad.IsActive);
 			// cached now: shows at once; No retires it
@@ -290,7 +290,7 @@ public class OnlineTests : IDisposable
 			Do(g, "click ButtonNo");
 			ad.ProcessTextFile(p1);
 			Assert.False(ad.IsActive);
-			Assert.Single(Asked(), "/en.png");
+			Assert.Single(Asked(), "/EN.png");
 			// "none" is no message
 			ad.ProcessTextFile("p2" + link + "2\n" + url + "img.png\nNone");
 			Assert.True(Until(() => ad.IsActive));
@@ -305,7 +305,7 @@ public class OnlineTests : IDisposable
 			// banner: a language line picks the image; a click opens the link and retires it
 			banner.ProcessTextFile("b1" + link + "b\n" + url + "b.png\nenglish=" + url + "BEN.png");
 			Assert.True(Until(() => g.Show("AdBanner").Contains("ButtonClickedAd")));
-			Assert.Contains("/ben.png", Asked());
+			Assert.Contains("/BEN.png", Asked());
 			Do(g, "click ButtonClickedAd");
 			Assert.Contains("OpenURL: http://promo.example/b", console.ToString());
 			Assert.False(banner.IsReady);
