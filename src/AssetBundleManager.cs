@@ -21,13 +21,13 @@ public class AssetBundleManager
 			return AssetBundleManager.AssetBundleWwws[keyLower];
 		}
 
-		string text = GetPath(isOnline);
+		string basePath = GetPath(isOnline);
 		// The loader GameObject is named from the key so that UnloadAssetBundle can find and
 		// destroy it by name.
 		GameObject gameObject = new GameObject();
 		gameObject.name = "Loading - " + keyLower;
 		LoadAssetBundle loadAssetBundle = (LoadAssetBundle)gameObject.AddComponent(typeof(LoadAssetBundle));
-		WWW www = loadAssetBundle.GetWww(text + key);
+		WWW www = loadAssetBundle.GetWww(basePath + key);
 		AssetBundleManager.AssetBundleWwws.Add(keyLower, www);
 		return www;
 	}
@@ -38,14 +38,14 @@ public class AssetBundleManager
 	/// </summary>
 	public static void UnloadAssetBundle(string theKey)
 	{
-		string text = theKey.ToLower();
-		if (AssetBundleManager.AssetBundleWwws.ContainsKey(text))
+		string keyLower = theKey.ToLower();
+		if (AssetBundleManager.AssetBundleWwws.ContainsKey(keyLower))
 		{
-			GameObject gameObject = GameObject.Find("Loading - " + text);
+			GameObject gameObject = GameObject.Find("Loading - " + keyLower);
 			if(gameObject != null)
 				UnityEngine.Object.Destroy(gameObject);
 			
-			WWW www = AssetBundleManager.AssetBundleWwws[text];
+			WWW www = AssetBundleManager.AssetBundleWwws[keyLower];
 			if (www != null)
 			{
 				try
@@ -60,7 +60,7 @@ public class AssetBundleManager
 				
 				www = null;
 			}
-			AssetBundleManager.AssetBundleWwws.Remove(text);
+			AssetBundleManager.AssetBundleWwws.Remove(keyLower);
 		}
 	}
 

@@ -306,45 +306,44 @@ public static class Globals
 
     public static string GetAssetBundleUrl(string key, string forcePlatform = "")
     {
-        string tplatform = string.Empty;
+        string platformFolder = string.Empty;
         
         switch (NorvitiaPlatform.platformType)
         {
         case NorvitiaPlatform.PlatformType.iOS:
-            tplatform = "ios/";
+            platformFolder = "ios/";
             break;
         case NorvitiaPlatform.PlatformType.GooglePlay:
         case NorvitiaPlatform.PlatformType.Amazon:
         case NorvitiaPlatform.PlatformType.Samsung:
         case NorvitiaPlatform.PlatformType.Nook:
-            tplatform = "android/";
+            platformFolder = "android/";
             break;
         case NorvitiaPlatform.PlatformType.PC:
         case NorvitiaPlatform.PlatformType.MacAppStore:
         case NorvitiaPlatform.PlatformType.Linux:
         default:
-            tplatform = "pc/";
+            platformFolder = "pc/";
             break;
         case NorvitiaPlatform.PlatformType.Kongregate:
         case NorvitiaPlatform.PlatformType.ChromeWebStore:
         case NorvitiaPlatform.PlatformType.Web:
         case NorvitiaPlatform.PlatformType.Facebook:
-            tplatform = "webplayer/";
+            platformFolder = "webplayer/";
             break;
         case NorvitiaPlatform.PlatformType.WindowsStore:
-            tplatform = "windowsstore/";
+            platformFolder = "windowsstore/";
             break;
         case NorvitiaPlatform.PlatformType.WindowsPhone:
-            tplatform = "windowsphone/";
+            platformFolder = "windowsphone/";
             break;
         case NorvitiaPlatform.PlatformType.Blackberry:
-            tplatform = "blackberry/";
+            platformFolder = "blackberry/";
             break;
             
         }
 
-        bool theBool = !IsPortalBuild();
-        string s = string.Empty;
+        bool isOnline = !IsPortalBuild();
         string version = string.Empty;
         string platform = "-" + (string.IsNullOrEmpty(forcePlatform) ? tk2dSystem.CurrentPlatform : forcePlatform);
         string assetbundleurl = OnlineOptions.assetbundleurl;
@@ -357,9 +356,7 @@ public static class Globals
         if (itemAssetBundle != null && itemAssetBundle.Version > 1)
             version = "-" + itemAssetBundle.Version.ToString();
             
-        string theString = (theBool ? assetbundleurl : AssetBundleManager.GetPath(false)) + "assetbundles/" + tplatform + s + key + platform + version + ".unity3d";
-
-        return theString;
+        return (isOnline ? assetbundleurl : AssetBundleManager.GetPath(false)) + "assetbundles/" + platformFolder + key + platform + version + ".unity3d";
     }
 
     public static string GetBundleIdentifier()

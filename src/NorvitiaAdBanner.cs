@@ -74,10 +74,10 @@ public class NorvitiaAdBanner : MonoBehaviour
 					if (System.IO.File.Exists(cachedPath))
 					{
 						// if cached, load the cached image
-						byte[] createTextureFile = System.IO.File.ReadAllBytes(cachedPath);
+						byte[] imageBytes = System.IO.File.ReadAllBytes(cachedPath);
 						// LoadImage replaces the 1x1 size with the size of the decoded image.
 						Texture2D texture = new Texture2D(1, 1, TextureFormat.DXT1, false);
-						texture.LoadImage(createTextureFile);
+						texture.LoadImage(imageBytes);
 						ProcessImageFile(texture);
 					}
 					else

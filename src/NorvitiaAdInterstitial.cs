@@ -167,9 +167,9 @@ public class NorvitiaAdInterstitial : MonoBehaviour
 					if (System.IO.File.Exists(cachedPath))
 					{
 						// if cached, load the cached image
-						byte[] createTextureFile = System.IO.File.ReadAllBytes(cachedPath);
+						byte[] imageBytes = System.IO.File.ReadAllBytes(cachedPath);
 						Texture2D texture = new Texture2D(1, 1, TextureFormat.DXT1, false);
-						texture.LoadImage(createTextureFile);
+						texture.LoadImage(imageBytes);
 						ProcessImageFile(texture);
 					}
 					else

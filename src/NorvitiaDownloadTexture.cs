@@ -15,7 +15,7 @@ public class NorvitiaDownloadTexture : MonoBehaviour
 
 	public void DownloadTexture()
 	{
-		StartCoroutine(DownloadTexture2(1));
+		StartCoroutine(DownloadTextureWithRetry(1));
 	}
 
 	/// <summary>
@@ -23,7 +23,7 @@ public class NorvitiaDownloadTexture : MonoBehaviour
 	/// both fail, isDone stays false. On success the texture goes to the required
 	/// tk2dSpriteFromTexture.
 	/// </summary>
-	private IEnumerator DownloadTexture2(int retryCounter)
+	private IEnumerator DownloadTextureWithRetry(int retryCounter)
 	{
 		_isDone = false;
 		WWW www = new WWW(url.Trim());
@@ -44,7 +44,7 @@ public class NorvitiaDownloadTexture : MonoBehaviour
 				Globals.Log("Retrying image download");
 				yield return new WaitForSeconds(0.2f);
 				retryCounter++;
-				StartCoroutine(DownloadTexture2(retryCounter));
+				StartCoroutine(DownloadTextureWithRetry(retryCounter));
 			}
 			else
 			{

@@ -77,75 +77,75 @@ public class NorvitiaPlatform
 		}
 		else if(platformType == PlatformType.PC)
 		{
-			GameObject gameObject2 = null;
+			GameObject gameObject = null;
 			if(Globals.TheSceneLoad.PrefabPlatformPc != null)
-				gameObject2 = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformPc) as GameObject;
+				gameObject = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformPc) as GameObject;
 
-			if(gameObject2 != null)
-				this.platformBehaviour = gameObject2.GetComponent<PlatformPcBehaviour>();
+			if(gameObject != null)
+				this.platformBehaviour = gameObject.GetComponent<PlatformPcBehaviour>();
 		}
 		else if(platformType == PlatformType.Linux)
 		{
-			GameObject gameObject2 = null;
+			GameObject gameObject = null;
 			if(Globals.TheSceneLoad.PrefabPlatformLinux != null)
-				gameObject2 = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformLinux) as GameObject;
+				gameObject = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformLinux) as GameObject;
 			
-			if(gameObject2 != null)
-				this.platformBehaviour = gameObject2.GetComponent<PlatformLinuxBehaviour>();
+			if(gameObject != null)
+				this.platformBehaviour = gameObject.GetComponent<PlatformLinuxBehaviour>();
 		}
 		else if(platformType == PlatformType.Kongregate)
 		{
-			GameObject gameObject3 = null;
+			GameObject gameObject = null;
 			if(Globals.TheSceneLoad.PrefabPlatformKongregate != null)
-				gameObject3 = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformKongregate) as GameObject;
+				gameObject = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformKongregate) as GameObject;
 
-			if(gameObject3 != null)
-				this.platformBehaviour = gameObject3.GetComponent<PlatformKongregateBehaviour>();
+			if(gameObject != null)
+				this.platformBehaviour = gameObject.GetComponent<PlatformKongregateBehaviour>();
 		}
 		else if(platformType == PlatformType.ChromeWebStore)
 		{
-			GameObject gameObject4 = null;
+			GameObject gameObject = null;
 			if(Globals.TheSceneLoad.PrefabPlatformChromeWebStore != null)
-				gameObject4 = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformChromeWebStore) as GameObject;
+				gameObject = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformChromeWebStore) as GameObject;
 
-			if(gameObject4 != null)
-				this.platformBehaviour = gameObject4.GetComponent<PlatformChromeWebStoreBehaviour>();
+			if(gameObject != null)
+				this.platformBehaviour = gameObject.GetComponent<PlatformChromeWebStoreBehaviour>();
 		}
 		else if(platformType == PlatformType.WindowsStore)
 		{
-			GameObject gameObject5 = null;
+			GameObject gameObject = null;
 			if(Globals.TheSceneLoad.PrefabPlatformWindowsStore != null)
-				gameObject5 = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformWindowsStore) as GameObject;
+				gameObject = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformWindowsStore) as GameObject;
 
-			if(gameObject5 != null)
-				this.platformBehaviour = gameObject5.GetComponent<PlatformWindowsStoreBehaviour>();
+			if(gameObject != null)
+				this.platformBehaviour = gameObject.GetComponent<PlatformWindowsStoreBehaviour>();
 		}
 		else if(platformType == PlatformType.Web)
 		{
-			GameObject gameObject6 = null;
+			GameObject gameObject = null;
 			if(Globals.TheSceneLoad.PrefabPlatformWeb != null)
-				gameObject6 = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformWeb) as GameObject;
+				gameObject = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformWeb) as GameObject;
 
-			if(gameObject6 != null)
-				this.platformBehaviour = gameObject6.GetComponent<PlatformWebBehaviour>();
+			if(gameObject != null)
+				this.platformBehaviour = gameObject.GetComponent<PlatformWebBehaviour>();
 		}
 		else if(platformType == PlatformType.CasualPortal)
 		{
-			GameObject gameObject8 = null;
+			GameObject gameObject = null;
 			if(Globals.TheSceneLoad.PrefabPlatformCasualPortal != null)
-				gameObject8 = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformCasualPortal) as GameObject;
+				gameObject = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformCasualPortal) as GameObject;
 
-			if(gameObject8 != null)
-				this.platformBehaviour = gameObject8.GetComponent<PlatformCasualPortalBehaviour>();
+			if(gameObject != null)
+				this.platformBehaviour = gameObject.GetComponent<PlatformCasualPortalBehaviour>();
 		}
 		else if(platformType == PlatformType.Facebook)
 		{
-			GameObject gameObject8 = null;
+			GameObject gameObject = null;
 			if(Globals.TheSceneLoad.PrefabPlatformFacebook != null)
-				gameObject8 = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformFacebook) as GameObject;
+				gameObject = UnityEngine.Object.Instantiate(Globals.TheSceneLoad.PrefabPlatformFacebook) as GameObject;
 
-			if(gameObject8 != null)
-				this.platformBehaviour = gameObject8.GetComponent<PlatformFacebookBehaviour>();
+			if(gameObject != null)
+				this.platformBehaviour = gameObject.GetComponent<PlatformFacebookBehaviour>();
 		}
 
 	}

@@ -49,8 +49,8 @@ public class NorvitiaiCloudEvents : MonoBehaviour
 	private void keyValueStoreDidChangeEvent(List<object> keys)
 	{
 		Debug.Log("keyValueStoreDidChangeEvent.");
-		string text = "c.save";
-		PlayerPrefs.SetString(text, P31Prefs.getString(text));
+		string key = "c.save";
+		PlayerPrefs.SetString(key, P31Prefs.getString(key));
 
 		// Outside SceneMain the load is deferred through ScheduledCloudLoad rather than run in the
 		// wrong scene.

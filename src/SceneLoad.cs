@@ -267,29 +267,25 @@ public class SceneLoad : MonoBehaviour
         bool loopEnd = false;
         while (loopEnd == false)
         {
-            LogoPart newYLS = new LogoPart();
+            LogoPart newLogo = new LogoPart();
             loopEnd = true;
 
-            string logoPath = string.Empty;
-
-            logoPath = "/Data";
-
-            string logoPathPrefix = Application.dataPath + logoPath + LOGO_PATH + LOGO_PATH_PREFIX + scanCount.ToString();
+            string logoPathPrefix = Application.dataPath + "/Data" + LOGO_PATH + LOGO_PATH_PREFIX + scanCount.ToString();
             if (File.Exists(logoPathPrefix + ".png"))
             {
                 loopEnd = false;
-                newYLS.imageFile = logoPathPrefix + ".png";
+                newLogo.imageFile = logoPathPrefix + ".png";
             }
             else if (File.Exists(logoPathPrefix + ".jpg"))
             {
                 loopEnd = false;
-                newYLS.imageFile = logoPathPrefix + ".jpg";
+                newLogo.imageFile = logoPathPrefix + ".jpg";
             }
 
             // add to list
-            if (newYLS.imageFile != string.Empty)
+            if (newLogo.imageFile != string.Empty)
             {
-                logoList.Add(newYLS);
+                logoList.Add(newLogo);
             }
 
             scanCount++;
