@@ -245,7 +245,7 @@ public class FriendsBehaviour : NorvitiaPanel
         ScrollableArea.ContentLength = ITEM_HEIGHT * (FacebookBehaviour.Instance.friends.Length + (ItemInviteFriend != null ? 1 : 0)) + 40 + 7;
         ScrollableArea.VisibleAreaLength = SceneMain.Instance.tk2dCameraGame.ScreenExtents.height - LIST_OFFSET;
         // The wheel scrolls 25 units per step as a fraction of content length.
-        Scrollbar.WITHOUT_SCROLLBAR_FIXED_SCROLL_WHEEL_PERCENT = (25) / (float)ScrollableArea.ContentLength;
+        Scrollbar.WITHOUT_SCROLLBAR_FIXED_SCROLL_WHEEL_PERCENT = 25 / ScrollableArea.ContentLength;
     }
 
     public void CreateItemInviteFriend()

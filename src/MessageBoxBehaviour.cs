@@ -151,8 +151,7 @@ public class MessageBoxBehaviour : MonoBehaviour
 
 		// Each dialog resets the window position and scales it from zero, so even a queued dialog
 		// animates in.
-		float pos = 0f;
-		TransformWindow.SetY(pos);
+		TransformWindow.SetY(0f);
 		FadeInBlack();
 		TransformWindow.localScale = Vector3.zero;
 		TransformWindow.scaleTo(0.3f, Vector3.one, false);

@@ -55,9 +55,7 @@ public class NorvitiaAdInterstitial : MonoBehaviour
 		LabelMessage.maxChars = LabelMessage.text.Length;
 		LabelMessage.Commit();
 
-		float posY = 0.0f;
-
-		TransformWindow.SetY(posY);
+		TransformWindow.SetY(0.0f);
 
 		FadeInBlack();
 		// The window grows from zero to full scale over 0.3 s while the backdrop fades to half

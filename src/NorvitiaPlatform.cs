@@ -241,7 +241,7 @@ public class NorvitiaPlatform
 			{
 				// The Game Center ID is the goal ID with a fixed prefix, for example ID 7 becomes
 				// "grp.mse.7".
-				GameCenterBinding.reportAchievement("grp.mse." + theGoal.ID, (float)percentComplete);
+				GameCenterBinding.reportAchievement("grp.mse." + theGoal.ID, percentComplete);
 			}
 		}
 

@@ -103,7 +103,7 @@ public class TweenSequence
 	{
 		// The parameter is null when called directly from the snap cases, so there is no tween to
 		// destroy.
-		GoTween gt = (GoTween)(at as GoTween);
+		GoTween gt = at as GoTween;
 		if (gt != null)
 		{
 			if (gt.state != GoTweenState.Destroyed)
