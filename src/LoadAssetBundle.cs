@@ -16,8 +16,9 @@ public class LoadAssetBundle : MonoBehaviour
 
 	private IEnumerator WwwLoad()
 	{
-		// Version 1 is fixed, so a changed bundle at the same path is served from the cache.
-		this.download = WWW.LoadFromCacheOrDownload(thePath, 1);
+		// The version is fixed (VERSION_ASSETBUNDLES), so a changed bundle at the same path is served
+		// from the cache.
+		this.download = WWW.LoadFromCacheOrDownload(thePath, Globals.VERSION_ASSETBUNDLES);
 		yield return download;
 	}
 

@@ -74,9 +74,9 @@ public class MessageBoxBehaviour : MonoBehaviour
 		}
 		else if(CurrentItem.msgBoxType == MSGBOX_TYPE.RATE)
 		{
-			// "#" in the rate text is replaced with 10, which matches the 10-board range in
+			// "#" in the rate text is replaced with NUM_RATE (10), which matches the board range in
 			// InvokeRated.
-			LabelMessageRate.text = Globals.TextManager.GetText(OnlineOptions.showrating == 2 ? "rate message v2" : "rate message", string.Empty).Replace("#", 10.ToString());
+			LabelMessageRate.text = Globals.TextManager.GetText(OnlineOptions.showrating == 2 ? "rate message v2" : "rate message", string.Empty).Replace("#", BoardGroupList.NUM_RATE.ToString());
 			LabelMessageRate.maxChars = LabelMessageRate.text.Length;
 			LabelMessageRate.Commit();
 			LabelMessage.gameObject.SetActive(false);
@@ -287,7 +287,7 @@ public class MessageBoxBehaviour : MonoBehaviour
 		if (OnlineOptions.showrating == 1)
 		{
 			// The message gives a board range, for example rateBoardNum 21 gives "21-30".
-			string message = Globals.TextManager.GetText("rate successfull", string.Empty).Replace("#", string.Format("{0}-{1}", SceneMain.Instance.TheBoardGroupList.rateBoardNum, SceneMain.Instance.TheBoardGroupList.rateBoardNum + 10 - 1));
+			string message = Globals.TextManager.GetText("rate successfull", string.Empty).Replace("#", string.Format("{0}-{1}", SceneMain.Instance.TheBoardGroupList.rateBoardNum, SceneMain.Instance.TheBoardGroupList.rateBoardNum + BoardGroupList.NUM_RATE - 1));
 			Show(MessageBoxBehaviour.MSGBOX_TYPE.OK, message, Globals.TextManager.GetText("ok", string.Empty), string.Empty, string.Empty, null);
 		}
 	}

@@ -116,7 +116,7 @@ public class NorvitiaExceptionHandler : MonoBehaviour
 		form.AddField("Key", "YOUR_LOG_KEY");
 		form.AddField("Data", data);
 		form.AddField("Product", Globals.GAMENAME + " - " + NorvitiaPlatform.platformType.ToString());
-		form.AddField("Version", "2.0.0 - " + 32);
+		form.AddField("Version", Globals.VERSION + " - " + Globals.VERSIONCODE);
 		form.AddField("DeviceModel", SystemInfo.deviceModel);
 		form.AddField("DeviceType", SystemInfo.deviceType.ToString());
 		form.AddField("LoadedLevelName", Application.loadedLevelName);
