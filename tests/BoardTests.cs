@@ -33,7 +33,7 @@ public class BoardTests : IDisposable
 	static string Faces(IEnumerable<Tile> tiles) { return string.Join(",", tiles.Select(t => t.Face)); }
 	static string Sorted(IEnumerable<Tile> tiles) { return string.Join(",", tiles.Select(t => t.Face).OrderBy(f => f, StringComparer.Ordinal)); }
 
-	// the rule as issue 5 gives it: no tile lies on it (a higher layer overlapping), and its left or right side is open
+	// the free-tile rule: no tile lies on it (a higher layer overlapping), and its left or right side is open
 	static bool Free(Tile t, List<Tile> among)
 	{
 		bool left = false, right = false;
